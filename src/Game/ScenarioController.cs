@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
-using @_;
 using Game.Controller.GameEvent;
 using Game.Controller.Map;
 using Game.Logic;

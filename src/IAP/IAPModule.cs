@@ -10,6 +10,7 @@ using UnityEngine.Purchasing.Security;
 
 namespace IAP
 {
+    using Advertisement = UnityEngine.Advertisements.Advertisement;
 	/// <summary>
 	/// Sole holder of pending purchase and rewarded-video results; a new Purchase or
 	/// PurchaseByVideo replaces any callback still waiting, so the earlier caller never hears back.

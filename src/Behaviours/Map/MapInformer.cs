@@ -11,7 +11,7 @@ namespace Behaviours.Map
         /// </summary>
         public RegionInformer[] Regions;
         public Transform ArrowHolder;
-        public PairIntInt[] ArrowPoints;
+        public EditorHelper.PairIntInt[] ArrowPoints;
         public Image[] ArrowImages;
         public LayoutElement LayoutElement;
         public int MaxZoom = 3;

@@ -22,6 +22,11 @@ namespace Behaviours.Map
         public Image FortImage;
         public Image TerritoryImage;
 
+        public void RegisterCallback(System.Action callback)
+        {
+            GetComponent<Button>().onClick.AddListener(callback.Invoke);
+        }
+
         public void SetFortLevel(int level)
         {
             // A negative level hides the fort; a level beyond FortSprites keeps it visible with

@@ -10,6 +10,9 @@ namespace GUI.Base
     {
         protected readonly GUIManager GUIManager;
         protected readonly GameObject View;
+
+        protected static GameController GameController => _.GameController;
+        protected static CoroutineManager CoroutineManager => _.CoroutineManager;
     
         protected GUIComponentBase(GUIManager guiManager, GameObject view)
         {

@@ -175,7 +175,7 @@ namespace GUI.Diplomacy {
         // so both need matching order.
         int relationIndex = (int) nation.GetRelationWith(-1);
         nationContainerPair.Value.NationName.color = Informer.TextColorByRelation[relationIndex];
-        nationContainerPair.Value.RelationImage.sprite = DataProvider.DataRaw.RelationIcons[relationIndex];
+        nationContainerPair.Value.RelationImage.sprite = _.DataProvider.DataRaw.RelationIcons[relationIndex];
       }
     }
 

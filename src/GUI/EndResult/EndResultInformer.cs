@@ -100,16 +100,16 @@ namespace GUI.EndResult {
       CoroutineManager.StartCoroutine(
         Assets.Scripts.Sharing.PostingTexture.Instance.TakeScreenShot(fullpath =>
       {
-        var shareMessage = DataProvider.DataRaw.ShareAndroid;
+        var shareMessage = _.DataProvider.DataRaw.ShareAndroid;
         Assets.Scripts.Sharing.NativeShare.Share(shareMessage, fullpath, string.Empty, string.Empty, "image/png", true, string.Empty);
         
-        int playedTimestamp = DataProvider.GlobalData.PlayedTimestamp;
-        int sharedTimptamp = DataProvider.GlobalData.LastSharingTimestamp;
+        int playedTimestamp = _.DataProvider.GlobalData.PlayedTimestamp;
+        int sharedTimptamp = _.DataProvider.GlobalData.LastSharingTimestamp;
         // The bonus is paid at most once per played timestamp; storing it blocks further bonuses
         // until PlayedTimestamp grows.
         if (playedTimestamp > sharedTimptamp) {
           GameController.HelpAdviceManager.AddAmount(Informer.ShareAdviceBonus);
-          DataProvider.GlobalData.LastSharingTimestamp = playedTimestamp;
+          _.DataProvider.GlobalData.LastSharingTimestamp = playedTimestamp;
         }
       }));
     }
@@ -119,7 +119,7 @@ namespace GUI.EndResult {
         return;
       // The same check as in the share callback chooses which button appears, so the bonus button
       // shows only while it can pay.
-      bool showBonus = DataProvider.GlobalData.PlayedTimestamp > DataProvider.GlobalData.LastSharingTimestamp;
+      bool showBonus = _.DataProvider.GlobalData.PlayedTimestamp > _.DataProvider.GlobalData.LastSharingTimestamp;
       Informer.ShareButton.gameObject.SetActive(!showBonus);
       Informer.ShareButtonWithBonus.gameObject.SetActive(showBonus);
     }

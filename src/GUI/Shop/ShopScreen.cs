@@ -8,6 +8,7 @@ using Helpers.Extension;
 using Assets.Scripts.Helpers;
 namespace GUI.Shop
 {
+    using Advertisement = UnityEngine.Advertisements.Advertisement;
     /// <summary>
     /// Shop screen for purchases, ad removal and rewarded videos; starts hidden.
     /// </summary>

@@ -3,7 +3,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Runtime.Serialization;
 using DataProvider.Entries;
-using Game.Controller.Main;
 using Game.Controller.Map;
 using Helpers.Extension;
 using UnityEngine;

@@ -4,8 +4,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Runtime.Serialization;
 using DataProvider.Entries;
-using DataProvider.Entries.Conditions;
-using Game.Controller.Main;
 using Game.Controller.Map;
 using Helpers.EditorHelper;
 using Helpers.Extension;
@@ -36,7 +34,7 @@ namespace Game.Logic
         
         #region LIFECYCLE
         public Nation() { }
-        public Nation(NationEntry entry, NationHelper nationHelper, Dictionary<int, RegionController> regions)
+        public Nation(NationEntry entry, EditorHelper.NationHelper nationHelper, Dictionary<int, RegionController> regions)
         {
             Entry = entry;
             Color = nationHelper.Color.Color;
@@ -204,7 +202,7 @@ namespace Game.Logic
             return Relations.TryGetValue(otherId, out relation) ? relation : NationEntry.Relations.Neutral;
         }
 
-        public void ChangetRelation(int otherId, NationEntry.Relations relation, bool force)
+        public void ChangetRelation(int otherId, NationEntry.Relations relation, bool force = false)
         {
             Debug.Log($"[Nation] ChangeRelation :: {otherId} to {relation} ({force})");
             

@@ -2,7 +2,6 @@ using System;
 using System.Collections.ObjectModel;
 using System.Linq;
 using DataProvider.Entries;
-using Game.Controller.Main;
 using Game.Controller.Map;
 using UnityEngine;
 using Object = UnityEngine.Object;

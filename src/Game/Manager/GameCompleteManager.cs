@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using @_;
 using Game.Controller.Map;
 using Helpers.Extension;
 using UnityEngine;
@@ -28,6 +27,8 @@ namespace Game.Manager
           , Regions      = 2
           , Branch20     = 3
           , Branch0      = 4
+          , BranchUnrecoverable
+          , Error
         }
 
         public GameCompleteManager(GameController controller) { _controller = controller; }

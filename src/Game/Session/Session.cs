@@ -7,13 +7,13 @@ using DataProvider.Entries;
 using DataProvider.Save;
 using Game.Controller.Map;
 using Game.Logic;
-using Helpers;
 using Helpers.EditorHelper;
 using Helpers.Extension;
 using UnityEngine;
 
 namespace Game.Session
 {
+    using Helpers;
     /// <summary>
     /// Per-game state for one scenario. Members marked IgnoreDataMember are not saved; Initialize
     /// rebuilds them from the scenario.
@@ -183,7 +183,7 @@ namespace Game.Session
         /// Each callback receives a continuation to call when it is done. Unsubscribing removes one
         /// matching delegate.
         /// </summary>
-        public void SetupTurnCallback(Action<Action> target, bool isTurnEnd, bool subscribe)
+        public void SetupTurnCallback(Action<Action> target, bool isTurnEnd = false, bool subscribe = true)
         {
             List<Action<Action>> list = isTurnEnd ? _turnCallbackEnd : _turnCallbackStart;
 

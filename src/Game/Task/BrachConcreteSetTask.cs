@@ -1,12 +1,12 @@
 using System;
 using System.Runtime.Serialization;
 using Game.Task.Base;
-using Helpers;
 using Helpers.Extension;
 using UnityEngine;
 
 namespace Game.Task
 {
+    using Helpers;
     [Serializable]
     [global::Game.Task.Base.Task(TaskType.BrachConcreteSet)]
     public class BrachConcreteSetTask : BaseTask

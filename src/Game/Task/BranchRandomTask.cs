@@ -2,11 +2,11 @@ using System;
 using System.Linq;
 using System.Runtime.Serialization;
 using Game.Task.Base;
-using Helpers;
 using UnityEngine;
 
 namespace Game.Task
 {
+    using Helpers;
     [Serializable]
     [global::Game.Task.Base.Task(TaskType.BrachRandom)]
     public class BranchRandomTask : BaseTask

@@ -2,11 +2,11 @@ using System;
 using System.Runtime.Serialization;
 using DataProvider.Entries;
 using Game.Task.Base;
-using Helpers;
 using UnityEngine;
 
 namespace Game.Task
 {
+    using Helpers;
     [Serializable]
     [global::Game.Task.Base.Task(TaskType.Diplomacy)]
     public class DiplomacyTask : BaseTask

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using DataProvider.DataManagers;
 using DataProvider.Entries;
 using Game.Logic;
 using Game.Task;

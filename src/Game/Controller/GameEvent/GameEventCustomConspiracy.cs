@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using GUI.GameEvent;
+using Helpers.Extension;
 using UnityEngine;
 
 namespace Game.Controller.GameEvent

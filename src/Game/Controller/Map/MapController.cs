@@ -4,6 +4,7 @@ using Behaviours.Map;
 using DataProvider.Entries;
 using Game.Logic;
 using GUI.Map;
+using Helpers.Extension;
 using UnityEngine;
 
 namespace Game.Controller.Map

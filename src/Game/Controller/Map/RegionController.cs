@@ -29,7 +29,7 @@ namespace Game.Controller.Map
 		/// </summary>
 		public RegionController() { }
 
-		public RegionController(MapRegionEntry entry, PairIntInt[] fortTaskPriceByLevel, int[] fortDefenceByLevel, Color plyerColor)
+		public RegionController(MapRegionEntry entry, EditorHelper.PairIntInt[] fortTaskPriceByLevel, int[] fortDefenceByLevel, Color plyerColor)
 		{
 			Entry = entry;
 			_fortDefenceByLevel = fortDefenceByLevel;

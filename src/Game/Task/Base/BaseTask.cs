@@ -1,12 +1,12 @@
 using System;
 using System.Reflection;
 using System.Runtime.Serialization;
-using Helpers;
 using Kernel.Game.AttributeFactory;
 using UnityEngine;
 
 namespace Game.Task.Base
 {
+    using Helpers;
     [Serializable]
     public abstract class BaseTask
     {

@@ -1,0 +1,9 @@
+namespace Audio
+{
+    public enum MusicType
+    {
+        MainMenu,
+        GamePlay,
+        Credits
+    }
+}

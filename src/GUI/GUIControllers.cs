@@ -1,0 +1,13 @@
+namespace GUI
+{
+    /// <summary>
+    /// GUI layers: a higher value draws over a lower one (see GUIManager.LayerOrder).
+    /// </summary>
+    public enum GUIControllers
+    {
+        MainMenu = 0,
+        GameEventScreen = 3,
+        LoseRollbackScreen = 4,
+        LoadingScreen = 7
+    }
+}

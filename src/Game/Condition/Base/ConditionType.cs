@@ -1,0 +1,13 @@
+namespace Game.Condition.Base
+{
+    public enum ConditionType
+    {
+        And,
+        Or,
+        BrachConcrete,
+        Money,
+        RegionCount,
+        Relation,
+        Turn
+    }
+}

@@ -1,0 +1,11 @@
+namespace Game.Task.Base
+{
+    public enum TaskType
+    {
+        BrachConcrete,
+        BrachConcreteSet,
+        BrachRandom,
+        Diplomacy,
+        Money
+    }
+}

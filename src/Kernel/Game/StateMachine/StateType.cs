@@ -1,0 +1,9 @@
+namespace Kernel.Game.StateMachine
+{
+    public enum StateType
+    {
+        MainMenu,
+        ScenarioSelect,
+        Game
+    }
+}

@@ -1,0 +1,337 @@
+// Stand-in for Unity's player loop: the scene's root objects, frames in simulated time, messages by
+// reflection, coroutines, and the driver that the console player and the tests use.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using UnityEngine.UI;
+
+namespace UnityEngine
+{
+    public sealed class Coroutine : YieldInstruction
+    {
+        internal MonoBehaviour Owner;
+        internal IEnumerator Routine;
+        internal readonly Stack<IEnumerator> Stack = new Stack<IEnumerator>();
+        internal double WaitUntil;
+        internal int Frame;
+        internal bool EndOfFrame;
+        internal Coroutine WaitingFor;
+        internal bool Done;
+    }
+
+    public static class Engine
+    {
+        internal static readonly List<Transform> Roots = new List<Transform>();
+        internal static readonly List<(Animator, string)> AnimatorEvents = new List<(Animator, string)>();
+        private static readonly List<Coroutine> _coroutines = new List<Coroutine>();
+        private static readonly Dictionary<(Type, string), MethodInfo> _methods = new Dictionary<(Type, string), MethodInfo>();
+
+        /// <summary>Simulated seconds per frame.</summary>
+        public static float FrameStep = 0.1f;
+
+        /// <summary>Destroys every object and starts time, coroutines, tweens and prefs afresh.</summary>
+        public static void Reset(string persistentDataPath = null)
+        {
+            foreach (var root in Roots.ToArray())
+            {
+                Try(() => Object.Destroy(root.gameObject));
+            }
+            Roots.Clear();
+            _coroutines.Clear();
+            AnimatorEvents.Clear();
+            DG.Tweening.DOTween.Clear();
+            Resources.Cache.Clear();
+            Time._time = Time._unscaledTime = 0;
+            Time.timeScale = 1;
+            Time.frameCount = 0;
+            Application._persistentDataPath = null;
+            if (persistentDataPath != null)
+            {
+                Application._persistentDataPath = System.IO.Path.GetFullPath(persistentDataPath);
+            }
+            PlayerPrefs.Load();
+        }
+
+        /// <summary>One frame: pending Start, Update, coroutines, tweens, animator events; then time advances.</summary>
+        public static void Frame()
+        {
+            var events = AnimatorEvents.ToArray();
+            AnimatorEvents.Clear();
+            var live = Live().ToList();
+            foreach (var mb in live.Where(m => !m._started))
+            {
+                if (Alive(mb))
+                {
+                    mb._started = true;
+                    if (Send(mb, "Start") is IEnumerator routine)
+                    {
+                        mb.StartCoroutine(routine);
+                    }
+                }
+            }
+            foreach (var mb in live.Where(m => m._started))
+            {
+                if (Alive(mb))
+                {
+                    Send(mb, "Update");
+                }
+            }
+            RunCoroutines(false);
+            DG.Tweening.DOTween.Update(Time.deltaTime);
+            foreach (var (animator, method) in events)
+            {
+                if (animator && animator.gameObject.activeInHierarchy)
+                {
+                    foreach (var mb in animator.gameObject.Behaviours())
+                    {
+                        Send(mb, method);
+                    }
+                }
+            }
+            RunCoroutines(true);
+            Time._time += Time.deltaTime;
+            Time._unscaledTime += FrameStep;
+            Time.frameCount++;
+        }
+
+        public static void Run(float seconds)
+        {
+            for (int i = (int)Math.Ceiling(seconds / FrameStep - 1e-4); i > 0; i--)
+            {
+                Frame();
+            }
+        }
+
+        public static void Quit() => Broadcast("OnApplicationQuit");
+
+        public static void Focus(bool focus) => Broadcast("OnApplicationFocus", focus);
+
+        /// <summary>First active object whose slash path from its root ends with the suffix.</summary>
+        public static GameObject Find(string pathSuffix) => Visible().FirstOrDefault(e => Matches(e.path, pathSuffix)).go;
+
+        /// <summary>Presses the interactable Button or flips the Toggle whose path ends with the suffix.</summary>
+        public static bool Click(string pathSuffix)
+        {
+            foreach (var (go, path, _) in Visible())
+            {
+                if (!Matches(path, pathSuffix))
+                {
+                    continue;
+                }
+                var button = go.GetComponent<Button>();
+                if (button != null && button.IsInteractable())
+                {
+                    button.onClick.Invoke();
+                    return true;
+                }
+                var toggle = go.GetComponent<Toggle>();
+                if (toggle != null && toggle.IsInteractable())
+                {
+                    toggle.isOn = !toggle.isOn;
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        public static bool Set(string pathSuffix, float value)
+        {
+            var slider = Visible().Where(e => Matches(e.path, pathSuffix)).Select(e => e.go.GetComponent<Slider>()).FirstOrDefault(s => s != null);
+            if (slider == null)
+            {
+                return false;
+            }
+            slider.value = value;
+            return true;
+        }
+
+        /// <summary>The active texts, buttons, toggles and sliders, indented by depth, in hierarchy order.</summary>
+        public static string Dump()
+        {
+            var sb = new StringBuilder();
+            foreach (var (go, _, depth) in Visible())
+            {
+                var parts = new List<string>();
+                var toggle = go.GetComponent<Toggle>();
+                if (toggle != null)
+                {
+                    parts.Add((toggle.isOn ? "[x] " : "[ ] ") + go.name);
+                }
+                var button = go.GetComponent<Button>();
+                if (button != null)
+                {
+                    parts.Add("[" + go.name + "]" + (button.IsInteractable() ? "" : " (disabled)"));
+                }
+                var slider = go.GetComponent<Slider>();
+                if (slider != null)
+                {
+                    parts.Add(go.name + " = " + slider.value.ToString("0.##", CultureInfo.InvariantCulture));
+                }
+                var text = go.GetComponent<Text>();
+                if (text != null && !string.IsNullOrEmpty(text.text))
+                {
+                    parts.Add(text.text.Replace("\r", "").Replace("\n", " / "));
+                }
+                if (parts.Count > 0)
+                {
+                    sb.Append(' ', depth * 2).AppendLine(string.Join(" ", parts));
+                }
+            }
+            return sb.ToString();
+        }
+
+        private static bool Matches(string path, string suffix) => path == suffix || path.EndsWith("/" + suffix, StringComparison.Ordinal);
+
+        private static IEnumerable<(GameObject go, string path, int depth)> Visible()
+        {
+            return Roots.ToArray().SelectMany(r => Walk(r.gameObject, r.name, 0));
+        }
+
+        private static IEnumerable<(GameObject, string, int)> Walk(GameObject go, string path, int depth)
+        {
+            if (!go.activeInHierarchy)
+            {
+                yield break;
+            }
+            yield return (go, path, depth);
+            foreach (var child in go.transform._children.ToArray())
+            {
+                foreach (var e in Walk(child.gameObject, path + "/" + child.name, depth + 1))
+                {
+                    yield return e;
+                }
+            }
+        }
+
+        private static IEnumerable<MonoBehaviour> Live() => Roots.ToArray().SelectMany(r => r.gameObject.Tree()).SelectMany(g => g.Behaviours()).Where(Alive);
+
+        private static bool Alive(MonoBehaviour mb) => !mb._destroyed && mb.enabled && mb.gameObject.activeInHierarchy;
+
+        private static void Broadcast(string message, params object[] args)
+        {
+            foreach (var mb in Live().ToList())
+            {
+                Send(mb, message, args);
+            }
+        }
+
+        /// <summary>Calls the named message method (private too) as Unity does; exceptions are logged.</summary>
+        internal static object Send(MonoBehaviour target, string message, params object[] args)
+        {
+            var key = (target.GetType(), message);
+            if (!_methods.TryGetValue(key, out var method))
+            {
+                for (var t = key.Item1; method == null && t != null; t = t.BaseType)
+                {
+                    method = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+                        .FirstOrDefault(m => m.Name == message && m.GetParameters().Length == args.Length);
+                }
+                _methods[key] = method;
+            }
+            object result = null;
+            if (method != null)
+            {
+                Try(() => result = method.Invoke(target, args));
+            }
+            return result;
+        }
+
+        private static void Try(Action action)
+        {
+            try
+            {
+                action();
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e is TargetInvocationException && e.InnerException != null ? e.InnerException : e);
+            }
+        }
+
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
+        {
+            var c = new Coroutine { Owner = owner, Routine = routine };
+            c.Stack.Push(routine);
+            _coroutines.Add(c);
+            Step(c);
+            return c;
+        }
+
+        internal static void StopCoroutines(Func<Coroutine, bool> which)
+        {
+            foreach (var c in _coroutines.Where(which).ToList())
+            {
+                c.Done = true;
+                _coroutines.Remove(c);
+            }
+        }
+
+        private static void RunCoroutines(bool endOfFrame)
+        {
+            foreach (var c in _coroutines.ToArray())
+            {
+                if (!c.Done && c.EndOfFrame == endOfFrame && (c.WaitingFor == null || c.WaitingFor.Done)
+                    && Time.frameCount >= c.Frame && Time._time + 1e-4 >= c.WaitUntil)
+                {
+                    Step(c);
+                }
+            }
+        }
+
+        private static void Step(Coroutine c)
+        {
+            c.WaitingFor = null;
+            c.EndOfFrame = false;
+            c.WaitUntil = 0;
+            c.Frame = Time.frameCount + 1;
+            while (!c.Done)
+            {
+                var top = c.Stack.Peek();
+                bool moved;
+                try
+                {
+                    moved = top.MoveNext();
+                }
+                catch (Exception e)
+                {
+                    Debug.LogException(e);
+                    StopCoroutines(x => x == c);
+                    return;
+                }
+                if (!moved)
+                {
+                    c.Stack.Pop();
+                    if (c.Stack.Count == 0)
+                    {
+                        c.Done = true;
+                        _coroutines.Remove(c);
+                    }
+                    continue;
+                }
+                switch (top.Current)
+                {
+                    case IEnumerator nested:
+                        c.Stack.Push(nested);
+                        continue;
+                    case Coroutine other when !other.Done:
+                        c.WaitingFor = other;
+                        return;
+                    case Coroutine _:
+                        continue;
+                    case WaitForSeconds wait:
+                        c.WaitUntil = Time._time + wait._seconds;
+                        return;
+                    case WaitForEndOfFrame _:
+                        c.EndOfFrame = true;
+                        return;
+                    default:
+                        return;
+                }
+            }
+        }
+    }
+}

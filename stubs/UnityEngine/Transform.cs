@@ -1,0 +1,105 @@
+// Stand-in for UnityEngine's Transform and RectTransform: parent, ordered children, local values.
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Transform : Component, IEnumerable
+    {
+        internal Transform _parent;
+        internal readonly List<Transform> _children = new List<Transform>();
+
+        public Vector3 localPosition;
+        public Vector3 localScale = Vector3.one;
+        public Quaternion localRotation = Quaternion.identity;
+
+        public Transform parent
+        {
+            get => _parent;
+            set => SetParent(value);
+        }
+
+        public int childCount => _children.Count;
+
+        public void SetParent(Transform parent) => SetParent(parent, true);
+
+        public void SetParent(Transform parent, bool worldPositionStays)
+        {
+            var go = gameObject;
+            bool was = go.activeInHierarchy;
+            Detach();
+            Attach(parent);
+            if (!was && go.activeInHierarchy)
+            {
+                go.Activate();
+            }
+            else if (was && !go.activeInHierarchy)
+            {
+                go.Deactivate();
+            }
+        }
+
+        internal void Detach()
+        {
+            if (_parent != null)
+            {
+                _parent._children.Remove(this);
+            }
+            else
+            {
+                Engine.Roots.Remove(this);
+            }
+            _parent = null;
+        }
+
+        internal void Attach(Transform parent)
+        {
+            _parent = parent;
+            if (parent != null)
+            {
+                parent._children.Add(this);
+            }
+            else if (!gameObject._asset)
+            {
+                Engine.Roots.Add(this);
+            }
+        }
+
+        public Transform GetChild(int index) => _children[index];
+
+        public Transform Find(string path)
+        {
+            var t = this;
+            foreach (var part in path.Split('/'))
+            {
+                t = t?._children.Find(c => c.name == part);
+            }
+            return t;
+        }
+
+        public int GetSiblingIndex() => Siblings.IndexOf(this);
+
+        public void SetSiblingIndex(int index)
+        {
+            var list = Siblings;
+            list.Remove(this);
+            list.Insert(System.Math.Clamp(index, 0, list.Count), this);
+        }
+
+        public void SetAsFirstSibling() => SetSiblingIndex(0);
+        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
+
+        private List<Transform> Siblings => _parent != null ? _parent._children : Engine.Roots;
+
+        public IEnumerator GetEnumerator() => _children.ToArray().GetEnumerator();
+    }
+
+    public sealed class RectTransform : Transform
+    {
+        public Vector2 anchorMin = new Vector2(0.5f, 0.5f);
+        public Vector2 anchorMax = new Vector2(0.5f, 0.5f);
+        public Vector2 anchoredPosition;
+        public Vector2 sizeDelta = new Vector2(100, 100);
+        public Vector2 pivot = new Vector2(0.5f, 0.5f);
+    }
+}
