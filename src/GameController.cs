@@ -93,6 +93,7 @@ public class GameController : IModule
                 if (oldState != null)
                 {
                     oldState.Dispose();
+                    _state = null;
                 }
                 onSwitch.SafeInvoke();
                 _state = StateFactory.GetFactoryElement<IState>(type);

@@ -48,11 +48,7 @@ namespace UnityEngine
             Time._time = Time._unscaledTime = 0;
             Time.timeScale = 1;
             Time.frameCount = 0;
-            Application._persistentDataPath = null;
-            if (persistentDataPath != null)
-            {
-                Application._persistentDataPath = System.IO.Path.GetFullPath(persistentDataPath);
-            }
+            Application._persistentDataPath = persistentDataPath == null ? null : System.IO.Path.GetFullPath(persistentDataPath);
             PlayerPrefs.Load();
         }
 

@@ -59,13 +59,6 @@ namespace UnityEngine
             {
                 throw new ArgumentException("The Object you want to instantiate is null.");
             }
-            if (original is ScriptableObject)
-            {
-                var so = (T)Activator.CreateInstance(original.GetType(), true);
-                Cloner.CopyFields(original, so, new Dictionary<Object, Object>());
-                so.name = original.name + "(Clone)";
-                return so;
-            }
             var source = original as GameObject ?? ((Component)(Object)original).gameObject;
             var map = new Dictionary<Object, Object>();
             var copy = Cloner.Clone(source, map);
@@ -168,7 +161,6 @@ namespace UnityEngine
 
         public T GetComponent<T>() => _components.OfType<T>().FirstOrDefault();
         public Component GetComponent(Type type) => _components.FirstOrDefault(type.IsInstanceOfType);
-        public T[] GetComponents<T>() => _components.OfType<T>().ToArray();
 
         public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
 

@@ -180,6 +180,10 @@ namespace UnityEngine
                 && !typeof(Delegate).IsAssignableFrom(type) && !typeof(IDictionary).IsAssignableFrom(type) && !typeof(UnityEventBase).IsAssignableFrom(type);
             if (!given)
             {
+                if (type == typeof(string))
+                {
+                    return "";
+                }
                 if (!plainClass || !type.IsSerializable || chain.Contains(type))
                 {
                     return Skip;

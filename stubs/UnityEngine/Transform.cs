@@ -9,7 +9,6 @@ namespace UnityEngine
         internal Transform _parent;
         internal readonly List<Transform> _children = new List<Transform>();
 
-        public Vector3 localPosition;
         public Vector3 localScale = Vector3.one;
         public Quaternion localRotation = Quaternion.identity;
 
@@ -77,8 +76,6 @@ namespace UnityEngine
             return t;
         }
 
-        public int GetSiblingIndex() => Siblings.IndexOf(this);
-
         public void SetSiblingIndex(int index)
         {
             var list = Siblings;
@@ -86,7 +83,6 @@ namespace UnityEngine
             list.Insert(System.Math.Clamp(index, 0, list.Count), this);
         }
 
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
         public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
 
         private List<Transform> Siblings => _parent != null ? _parent._children : Engine.Roots;
@@ -99,7 +95,5 @@ namespace UnityEngine
         public Vector2 anchorMin = new Vector2(0.5f, 0.5f);
         public Vector2 anchorMax = new Vector2(0.5f, 0.5f);
         public Vector2 anchoredPosition;
-        public Vector2 sizeDelta = new Vector2(100, 100);
-        public Vector2 pivot = new Vector2(0.5f, 0.5f);
     }
 }

@@ -17,7 +17,6 @@ namespace UnityEngine
         }
 
         public static Vector2 zero => new Vector2(0, 0);
-        public static Vector2 one => new Vector2(1, 1);
         public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0);
         public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
         public override string ToString() => $"({x}, {y})";
@@ -36,7 +35,6 @@ namespace UnityEngine
             this.z = z;
         }
 
-        public static Vector3 zero => new Vector3(0, 0, 0);
         public static Vector3 one => new Vector3(1, 1, 1);
         public static Vector3 operator *(Vector3 v, float f) => new Vector3(v.x * f, v.y * f, v.z * f);
         public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
@@ -71,7 +69,6 @@ namespace UnityEngine
 
         public static Color black => new Color(0, 0, 0);
         public static Color white => new Color(1, 1, 1);
-        public static Color clear => new Color(0, 0, 0, 0);
         public static Color operator +(Color x, Color y) => new Color(x.r + y.r, x.g + y.g, x.b + y.b, x.a + y.a);
         public static Color operator -(Color x, Color y) => new Color(x.r - y.r, x.g - y.g, x.b - y.b, x.a - y.a);
         public static Color Lerp(Color x, Color y, float t)
@@ -149,7 +146,7 @@ namespace UnityEngine
         public static float deltaTime => Engine.FrameStep * timeScale;
         public static float unscaledDeltaTime => Engine.FrameStep;
         public static float realtimeSinceStartup => (float)_unscaledTime;
-        public static int frameCount { get; internal set; }
+        internal static int frameCount;
     }
 
     public static class Debug

@@ -102,7 +102,7 @@ namespace UnityEngine.UI
         public bool interactable = true;
 
         /// <summary>Interactable, and no enclosing CanvasGroup forbids it.</summary>
-        public bool IsInteractable()
+        internal bool IsInteractable()
         {
             for (var t = transform; t != null; t = t.parent)
             {
@@ -159,7 +159,6 @@ namespace UnityEngine.UI
         [SerializeField] private float m_MaxValue = 1;
         [SerializeField] private float m_Value;
 
-        public bool wholeNumbers;
         public SliderEvent onValueChanged = new SliderEvent();
 
         public float minValue
@@ -187,7 +186,7 @@ namespace UnityEngine.UI
             get => m_Value;
             set
             {
-                float v = Math.Clamp(wholeNumbers ? MathF.Round(value) : value, m_MinValue, Math.Max(m_MinValue, m_MaxValue));
+                float v = Math.Clamp(value, m_MinValue, Math.Max(m_MinValue, m_MaxValue));
                 if (v != m_Value)
                 {
                     m_Value = v;
