@@ -25,7 +25,7 @@ namespace GUI
         }
 
         /// <summary>
-        /// The second button shows only with a text.
+        /// A button shows only with a text.
         /// </summary>
         public void Show(string message, string firstButtonText, Action firstCallback, string secondButtonText = null, Action secondCallback = null)
         {
@@ -37,6 +37,7 @@ namespace GUI
             Informer.MessageText.text = message;
             Informer.FirstButton.GetComponentInChildren<Text>(true).text = firstButtonText;
             Informer.SecondButton.GetComponentInChildren<Text>(true).text = secondButtonText;
+            Informer.FirstButton.gameObject.SetActive(!string.IsNullOrEmpty(firstButtonText));
             Informer.SecondButton.gameObject.SetActive(!string.IsNullOrEmpty(secondButtonText));
             _firstCallback = firstCallback;
             _secondCallback = secondCallback;

@@ -106,18 +106,14 @@ namespace UnityEngine
 
         public static void Focus(bool focus) => Broadcast("OnApplicationFocus", focus);
 
-        /// <summary>First active object whose slash path from its root ends with the suffix.</summary>
-        public static GameObject Find(string pathSuffix) => Visible().FirstOrDefault(e => Matches(e.path, pathSuffix)).go;
+        /// <summary>First active object whose slash path from its root ends with the suffix; `suffix#2` takes the second.</summary>
+        public static GameObject Find(string pathSuffix) => Matching(pathSuffix).FirstOrDefault().go;
 
         /// <summary>Presses the interactable Button or flips the Toggle whose path ends with the suffix.</summary>
         public static bool Click(string pathSuffix)
         {
-            foreach (var (go, path, _) in Visible())
+            foreach (var (go, _, _) in Matching(pathSuffix))
             {
-                if (!Matches(path, pathSuffix))
-                {
-                    continue;
-                }
                 var button = go.GetComponent<Button>();
                 if (button != null && button.IsInteractable())
                 {
@@ -136,7 +132,7 @@ namespace UnityEngine
 
         public static bool Set(string pathSuffix, float value)
         {
-            var slider = Visible().Where(e => Matches(e.path, pathSuffix)).Select(e => e.go.GetComponent<Slider>()).FirstOrDefault(s => s != null);
+            var slider = Matching(pathSuffix).Select(e => e.go.GetComponent<Slider>()).FirstOrDefault(s => s != null);
             if (slider == null)
             {
                 return false;
@@ -178,6 +174,15 @@ namespace UnityEngine
                 }
             }
             return sb.ToString();
+        }
+
+        private static IEnumerable<(GameObject go, string path, int depth)> Matching(string suffix)
+        {
+            var hash = suffix.LastIndexOf('#');
+            var numbered = hash > 0 && int.TryParse(suffix.Substring(hash + 1), out var n) && n > 0;
+            var skip = numbered ? int.Parse(suffix.Substring(hash + 1)) - 1 : 0;
+            suffix = numbered ? suffix.Substring(0, hash) : suffix;
+            return Visible().Where(e => Matches(e.path, suffix)).Skip(skip);
         }
 
         private static bool Matches(string path, string suffix) => path == suffix || path.EndsWith("/" + suffix, StringComparison.Ordinal);

@@ -259,7 +259,7 @@ namespace UnityEngine
             }
             else
             {
-                child = owner.transform._children.Find(t => t.name == name)?.gameObject;
+                child = Descendant(owner.transform, name)?.gameObject;
                 if (child == null && chain.Contains(type))
                 {
                     return Skip;
@@ -282,6 +282,10 @@ namespace UnityEngine
             }
             return component;
         }
+
+        /// <summary>A left-out field links to the nearest described descendant of its name.</summary>
+        private static Transform Descendant(Transform t, string name) =>
+            t._children.Find(c => c.name == name) ?? t._children.Select(c => Descendant(c, name)).FirstOrDefault(d => d != null);
 
         private IEnumerable<JProperty> Properties(JObject json, string key, GameObject go)
         {
