@@ -28,6 +28,33 @@ namespace Game.Tests
             Start();
         }
 
+        /// <summary>
+        /// From the main menu into the free scenario, with its first-time tutorial skipped.
+        /// </summary>
+        protected void StartFreeScenario()
+        {
+            Start();
+            Click("StartGameButton");
+            Click("scenario1/Button");
+            if (Visible("SkipButton"))
+            {
+                Click("SkipButton");
+            }
+        }
+
+        /// <summary>
+        /// Answers the branch's question and presses Next until the branch screen is back.
+        /// </summary>
+        protected static void PlayTurn(int branchId, bool positive)
+        {
+            Click("branch" + branchId + "/Button");
+            Click(positive ? "PositiveButton" : "NegativeButton");
+            while (Engine.Click("NextButton"))
+            {
+                Engine.Run(3);
+            }
+        }
+
         protected static void Click(string path, float seconds = 3)
         {
             Assert.True(Engine.Click(path), "no such control: " + path);
