@@ -257,8 +257,10 @@ namespace Game
             
             @_.GUIManager.DisposeScreen(_topInfoScreen);
             @_.GUIManager.DisposeScreen(EndResultScreen);
+            @_.GUIManager.DisposeScreen(DiplomacyScreen);
             @_.GUIManager.DisposeScreen(ShopScreen);
             @_.GUIManager.DisposeScreen(LoseRollbackScreen);
+            _tutorialScreen?.Dispose();
         }
     }
 }

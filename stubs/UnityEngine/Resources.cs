@@ -253,7 +253,11 @@ namespace UnityEngine
                 return given ? throw Error(null, name, "objects can only be described inside a prefab") : Skip;
             }
             GameObject child;
-            if (given)
+            if (given && token.Type == JTokenType.String)
+            {
+                child = Descendant(owner.transform, (string)token)?.gameObject ?? throw Error(owner, name, "no described object " + token);
+            }
+            else if (given)
             {
                 child = Build(name, token as JObject ?? throw Error(owner, name, "expected an object description"), owner.transform, chain);
             }
@@ -283,7 +287,7 @@ namespace UnityEngine
             return component;
         }
 
-        /// <summary>A left-out field links to the nearest described descendant of its name.</summary>
+        /// <summary>A left-out field, or one given as a name, links to the nearest described descendant of its name.</summary>
         private static Transform Descendant(Transform t, string name) =>
             t._children.Find(c => c.name == name) ?? t._children.Select(c => Descendant(c, name)).FirstOrDefault(d => d != null);
 

@@ -170,7 +170,7 @@ namespace UnityEngine.Purchasing
             listener.OnInitialized(store, store);
         }
 
-        private class Store : IStoreController, IExtensionProvider, IAppleExtensions
+        private class Store : IStoreController, IExtensionProvider
         {
             private readonly IStoreListener _listener;
 
@@ -181,9 +181,10 @@ namespace UnityEngine.Purchasing
 
             public ProductCollection products { get; } = new ProductCollection();
 
-            public T GetExtension<T>() => (T)(object)this;
-
-            public void RestoreTransactions(Action<bool> callback) => callback(false);
+            /// <summary>
+            /// Off Apple's store there is no Apple extension, so restoring does nothing.
+            /// </summary>
+            public T GetExtension<T>() => default;
 
             /// <summary>
             /// An id the store was not given gets a throwaway product, so the listener always hears back.

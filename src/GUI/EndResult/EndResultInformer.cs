@@ -110,6 +110,7 @@ namespace GUI.EndResult {
         if (playedTimestamp > sharedTimptamp) {
           GameController.HelpAdviceManager.AddAmount(Informer.ShareAdviceBonus);
           _.DataProvider.GlobalData.LastSharingTimestamp = playedTimestamp;
+          OnSetActive(true);
         }
       }));
     }

@@ -87,9 +87,9 @@ namespace Game.Controller.GameEvent
 			{
 				foreach (var gameEvent in _.GameController.CurrentSession.GameEvents.Values)
 				{
-					// Skips events that are already running, already finished, or whose condition
-					// fails.
-					if (gameEvent.IsActive || gameEvent.IsCompleted || !gameEvent.Entry.Condition.Check())
+					// Skips events that are already running, finished and not repeatable, or whose
+					// condition fails.
+					if (gameEvent.IsActive || gameEvent.IsCompleted && !gameEvent.Entry.IsRepeatable || !gameEvent.Entry.Condition.Check())
 						continue;
 
 					gameEvent.Start();
