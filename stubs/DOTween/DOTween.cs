@@ -7,34 +7,25 @@ using UnityEngine.UI;
 
 namespace DG.Tweening
 {
-    public delegate void TweenCallback();
-
     public enum Ease
     {
-        Unset,
-        Linear,
         OutExpo,
         OutBack,
         InBack
     }
 
-    public abstract class Tween
+    public sealed class Tweener
     {
         internal UnityEngine.Object _target;
         internal float _duration;
         internal float _elapsed;
         internal Action<float> _apply;
-        internal TweenCallback _onComplete;
-        internal Ease _ease;
-    }
-
-    public sealed class Tweener : Tween
-    {
+        internal Action _onComplete;
     }
 
     public static class DOTween
     {
-        private static readonly List<Tween> _tweens = new List<Tween>();
+        private static readonly List<Tweener> _tweens = new List<Tweener>();
 
         internal static void Clear() => _tweens.Clear();
 
@@ -101,17 +92,10 @@ namespace DG.Tweening
         {
             return DOTween.To(target, duration, target.color, (s, k) => target.color = Color.Lerp(s, endValue, k));
         }
-    }
 
-    public static class TweenSettingsExtensions
-    {
-        public static T SetEase<T>(this T tween, Ease ease) where T : Tween
-        {
-            tween._ease = ease;
-            return tween;
-        }
+        public static Tweener SetEase(this Tweener tween, Ease ease) => tween;
 
-        public static T OnComplete<T>(this T tween, TweenCallback action) where T : Tween
+        public static Tweener OnComplete(this Tweener tween, Action action)
         {
             tween._onComplete = action;
             return tween;

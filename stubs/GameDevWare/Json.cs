@@ -9,7 +9,6 @@ using Newtonsoft.Json.Serialization;
 
 namespace GameDevWare.Serialization
 {
-    [Flags]
     public enum SerializationOptions
     {
         None = 0,
@@ -24,7 +23,7 @@ namespace GameDevWare.Serialization
         private static readonly JsonSerializerSettings Typed = Settings(true);
         private static readonly JsonSerializerSettings Untyped = Settings(false);
 
-        public static string SerializeToString(object value, SerializationOptions options = SerializationOptions.None)
+        public static string SerializeToString(object value, SerializationOptions options)
         {
             return JsonConvert.SerializeObject(value, Pick(options));
         }

@@ -5,8 +5,6 @@ namespace UnityEngine.Advertisements
 {
     public enum ShowResult
     {
-        Failed,
-        Skipped,
         Finished
     }
 

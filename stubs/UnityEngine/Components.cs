@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine's AudioSource, Animator and CanvasGroup, and the assets Sprite, AudioClip,
-// Texture, Texture2D and TextAsset.
-using System;
+// Texture2D and TextAsset.
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
@@ -12,7 +11,6 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public float volume = 1;
-        public bool loop;
         public readonly List<AudioClip> Played = new List<AudioClip>();
 
         public bool isPlaying { get; private set; }
@@ -25,7 +23,7 @@ namespace UnityEngine
 
         public void Stop() => isPlaying = false;
 
-        public void PlayOneShot(AudioClip clip, float volumeScale = 1) => Played.Add(clip);
+        public void PlayOneShot(AudioClip clip) => Played.Add(clip);
     }
 
     /// <summary>A trigger calls the method that the view names for it, as a clip's animation event does.</summary>
@@ -46,7 +44,6 @@ namespace UnityEngine
     {
         public float alpha = 1;
         public bool interactable = true;
-        public bool blocksRaycasts = true;
     }
 
     public class Sprite : Object
@@ -57,18 +54,15 @@ namespace UnityEngine
     {
     }
 
-    public class Texture : Object
+    public class Texture2D : Object
     {
-        public int width { get; protected set; }
-        public int height { get; protected set; }
-    }
+        private readonly int _width;
+        private readonly int _height;
 
-    public class Texture2D : Texture
-    {
         public Texture2D(int width, int height)
         {
-            this.width = width;
-            this.height = height;
+            _width = width;
+            _height = height;
         }
 
         public void ReadPixels(Rect source, int destX, int destY)
@@ -82,7 +76,7 @@ namespace UnityEngine
         /// <summary>A PNG of the texture's size with blank (transparent) RGBA pixels.</summary>
         public byte[] EncodeToPNG()
         {
-            var raw = new byte[(width * 4 + 1) * height];
+            var raw = new byte[(_width * 4 + 1) * _height];
             var data = new MemoryStream();
             using (var z = new ZLibStream(data, CompressionLevel.Optimal, true))
             {
@@ -91,8 +85,8 @@ namespace UnityEngine
             var png = new MemoryStream();
             png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 });
             var header = new byte[13];
-            BigEndian(header, 0, (uint)width);
-            BigEndian(header, 4, (uint)height);
+            BigEndian(header, 0, (uint)_width);
+            BigEndian(header, 4, (uint)_height);
             header[8] = 8;
             header[9] = 6;
             Chunk(png, "IHDR", header);

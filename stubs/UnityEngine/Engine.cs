@@ -11,10 +11,9 @@ using UnityEngine.UI;
 
 namespace UnityEngine
 {
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal MonoBehaviour Owner;
-        internal IEnumerator Routine;
         internal readonly Stack<IEnumerator> Stack = new Stack<IEnumerator>();
         internal double WaitUntil;
         internal int Frame;
@@ -30,11 +29,10 @@ namespace UnityEngine
         private static readonly List<Coroutine> _coroutines = new List<Coroutine>();
         private static readonly Dictionary<(Type, string), MethodInfo> _methods = new Dictionary<(Type, string), MethodInfo>();
 
-        /// <summary>Simulated seconds per frame.</summary>
         public static float FrameStep = 0.1f;
 
         /// <summary>Destroys every object and starts time, coroutines, tweens and prefs afresh.</summary>
-        public static void Reset(string persistentDataPath = null)
+        public static void Reset(string persistentDataPath)
         {
             foreach (var root in Roots.ToArray())
             {
@@ -45,10 +43,9 @@ namespace UnityEngine
             AnimatorEvents.Clear();
             DG.Tweening.DOTween.Clear();
             Resources.Cache.Clear();
-            Time._time = Time._unscaledTime = 0;
-            Time.timeScale = 1;
+            Time._time = 0;
             Time.frameCount = 0;
-            Application._persistentDataPath = persistentDataPath == null ? null : System.IO.Path.GetFullPath(persistentDataPath);
+            Application._persistentDataPath = System.IO.Path.GetFullPath(persistentDataPath);
             PlayerPrefs.Load();
         }
 
@@ -90,7 +87,6 @@ namespace UnityEngine
             }
             RunCoroutines(true);
             Time._time += Time.deltaTime;
-            Time._unscaledTime += FrameStep;
             Time.frameCount++;
         }
 
@@ -103,8 +99,6 @@ namespace UnityEngine
         }
 
         public static void Quit() => Broadcast("OnApplicationQuit");
-
-        public static void Focus(bool focus) => Broadcast("OnApplicationFocus", focus);
 
         /// <summary>First active object whose slash path from its root ends with the suffix; `suffix#2` takes the second.</summary>
         public static GameObject Find(string pathSuffix) => Matching(pathSuffix).FirstOrDefault().go;
@@ -212,16 +206,16 @@ namespace UnityEngine
 
         private static bool Alive(MonoBehaviour mb) => !mb._destroyed && mb.enabled && mb.gameObject.activeInHierarchy;
 
-        private static void Broadcast(string message, params object[] args)
+        private static void Broadcast(string message)
         {
             foreach (var mb in Live().ToList())
             {
-                Send(mb, message, args);
+                Send(mb, message);
             }
         }
 
         /// <summary>Calls the named message method (private too) as Unity does; exceptions are logged.</summary>
-        internal static object Send(MonoBehaviour target, string message, params object[] args)
+        internal static object Send(MonoBehaviour target, string message)
         {
             var key = (target.GetType(), message);
             if (!_methods.TryGetValue(key, out var method))
@@ -229,14 +223,14 @@ namespace UnityEngine
                 for (var t = key.Item1; method == null && t != null; t = t.BaseType)
                 {
                     method = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-                        .FirstOrDefault(m => m.Name == message && m.GetParameters().Length == args.Length);
+                        .FirstOrDefault(m => m.Name == message && m.GetParameters().Length == 0);
                 }
                 _methods[key] = method;
             }
             object result = null;
             if (method != null)
             {
-                Try(() => result = method.Invoke(target, args));
+                Try(() => result = method.Invoke(target, null));
             }
             return result;
         }
@@ -255,7 +249,7 @@ namespace UnityEngine
 
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
-            var c = new Coroutine { Owner = owner, Routine = routine };
+            var c = new Coroutine { Owner = owner };
             c.Stack.Push(routine);
             _coroutines.Add(c);
             Step(c);

@@ -47,10 +47,6 @@ namespace UnityEngine
             }
         }
 
-        public static void DontDestroyOnLoad(Object obj)
-        {
-        }
-
         public static T Instantiate<T>(T original) where T : Object => Instantiate(original, null);
 
         public static T Instantiate<T>(T original, Transform parent) where T : Object
@@ -77,10 +73,6 @@ namespace UnityEngine
         internal readonly List<Component> _components = new List<Component>();
         internal bool _active = true;
         internal bool _asset;
-
-        public GameObject() : this("New Game Object")
-        {
-        }
 
         public GameObject(string name) : this(name, false)
         {
@@ -162,11 +154,9 @@ namespace UnityEngine
         public T GetComponent<T>() => _components.OfType<T>().FirstOrDefault();
         public Component GetComponent(Type type) => _components.FirstOrDefault(type.IsInstanceOfType);
 
-        public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
-
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+        public T GetComponentInChildren<T>(bool includeInactive = false)
         {
-            return Tree().Where(g => includeInactive || g.activeInHierarchy).SelectMany(g => g._components.OfType<T>()).ToArray();
+            return Tree().Where(g => includeInactive || g.activeInHierarchy).SelectMany(g => g._components.OfType<T>()).FirstOrDefault();
         }
 
         internal IEnumerable<GameObject> Tree()
@@ -264,14 +254,11 @@ namespace UnityEngine
         public override string name
         {
             get => _gameObject?.name;
-            set => _gameObject.name = value;
         }
         public Transform transform => _gameObject?.transform;
 
         public T GetComponent<T>() => _gameObject.GetComponent<T>();
-        public Component GetComponent(Type type) => _gameObject.GetComponent(type);
         public T GetComponentInChildren<T>(bool includeInactive = false) => _gameObject.GetComponentInChildren<T>(includeInactive);
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => _gameObject.GetComponentsInChildren<T>(includeInactive);
     }
 
     public class Behaviour : Component
@@ -329,15 +316,11 @@ namespace UnityEngine
             return Engine.StartCoroutine(this, routine);
         }
 
-        public void StopCoroutine(Coroutine routine) => Engine.StopCoroutines(c => c == routine);
-        public void StopCoroutine(IEnumerator routine) => Engine.StopCoroutines(c => c.Routine == routine);
         public void StopAllCoroutines() => Engine.StopCoroutines(c => c.Owner == this);
     }
 
     public class ScriptableObject : Object
     {
-        public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
-
         public static ScriptableObject CreateInstance(Type type)
         {
             var so = (ScriptableObject)Activator.CreateInstance(type, true);

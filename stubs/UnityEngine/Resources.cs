@@ -17,8 +17,6 @@ namespace UnityEngine
 
         public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
 
-        public static Object Load(string path) => Load(path, typeof(GameObject));
-
         public static Object Load(string path, Type type)
         {
             if (typeof(Component).IsAssignableFrom(type))
@@ -34,9 +32,9 @@ namespace UnityEngine
 
         private static Object Create(string path, Type type)
         {
-            if (type == typeof(Sprite) || type == typeof(AudioClip) || typeof(Texture).IsAssignableFrom(type))
+            if (type == typeof(Sprite) || type == typeof(AudioClip))
             {
-                var placeholder = type == typeof(Texture2D) ? new Texture2D(1, 1) : (Object)Activator.CreateInstance(type, true);
+                var placeholder = (Object)Activator.CreateInstance(type, true);
                 placeholder.name = path;
                 return placeholder;
             }
@@ -313,7 +311,6 @@ namespace UnityEngine
     {
         private static readonly Dictionary<Type, FieldInfo[]> _fields = new Dictionary<Type, FieldInfo[]>();
 
-        /// <summary>Public and [SerializeField] instance fields that Unity would serialize, base types too.</summary>
         internal static FieldInfo[] Fields(Type type)
         {
             if (!_fields.TryGetValue(type, out var fields))
@@ -432,27 +429,18 @@ namespace UnityEngine
 
         internal static void Load() => _prefs = null;
 
-        public static bool HasKey(string key) => Prefs[key] != null;
-        public static int GetInt(string key, int defaultValue = 0) => Prefs[key]?.Type == JTokenType.Integer ? (int)Prefs[key] : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0) => Prefs[key]?.Type is JTokenType.Float or JTokenType.Integer ? (float)Prefs[key] : defaultValue;
+        public static int GetInt(string key, int defaultValue) => Prefs[key]?.Type == JTokenType.Integer ? (int)Prefs[key] : defaultValue;
         public static string GetString(string key, string defaultValue = "") => Prefs[key]?.Type == JTokenType.String ? (string)Prefs[key] : defaultValue;
 
         public static void SetInt(string key, int value) => Change(p => p[key] = value);
-        public static void SetFloat(string key, float value) => Change(p => p[key] = value);
         public static void SetString(string key, string value) => Change(p => p[key] = value);
         public static void DeleteKey(string key) => Change(p => p.Remove(key));
-        public static void DeleteAll() => Change(p => p.RemoveAll());
-
-        public static void Save()
-        {
-            Directory.CreateDirectory(Application.persistentDataPath);
-            File.WriteAllText(FilePath, Prefs.ToString());
-        }
 
         private static void Change(Action<JObject> change)
         {
             change(Prefs);
-            Save();
+            Directory.CreateDirectory(Application.persistentDataPath);
+            File.WriteAllText(FilePath, Prefs.ToString());
         }
     }
 }

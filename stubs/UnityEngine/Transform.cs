@@ -1,10 +1,9 @@
 // Stand-in for UnityEngine's Transform and RectTransform: parent, ordered children, local values.
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Transform _parent;
         internal readonly List<Transform> _children = new List<Transform>();
@@ -12,15 +11,7 @@ namespace UnityEngine
         public Vector3 localScale = Vector3.one;
         public Quaternion localRotation = Quaternion.identity;
 
-        public Transform parent
-        {
-            get => _parent;
-            set => SetParent(value);
-        }
-
-        public int childCount => _children.Count;
-
-        public void SetParent(Transform parent) => SetParent(parent, true);
+        public Transform parent => _parent;
 
         public void SetParent(Transform parent, bool worldPositionStays)
         {
@@ -63,31 +54,6 @@ namespace UnityEngine
                 Engine.Roots.Add(this);
             }
         }
-
-        public Transform GetChild(int index) => _children[index];
-
-        public Transform Find(string path)
-        {
-            var t = this;
-            foreach (var part in path.Split('/'))
-            {
-                t = t?._children.Find(c => c.name == part);
-            }
-            return t;
-        }
-
-        public void SetSiblingIndex(int index)
-        {
-            var list = Siblings;
-            list.Remove(this);
-            list.Insert(System.Math.Clamp(index, 0, list.Count), this);
-        }
-
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-
-        private List<Transform> Siblings => _parent != null ? _parent._children : Engine.Roots;
-
-        public IEnumerator GetEnumerator() => _children.ToArray().GetEnumerator();
     }
 
     public sealed class RectTransform : Transform

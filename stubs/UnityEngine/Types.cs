@@ -1,7 +1,6 @@
 // Stand-in for UnityEngine's value types, static helpers (Mathf, Random, Time, Debug, Application, Screen),
 // yield instructions and attributes.
 using System;
-using System.IO;
 
 namespace UnityEngine
 {
@@ -17,9 +16,6 @@ namespace UnityEngine
         }
 
         public static Vector2 zero => new Vector2(0, 0);
-        public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0);
-        public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
-        public override string ToString() => $"({x}, {y})";
     }
 
     public struct Vector3
@@ -40,7 +36,6 @@ namespace UnityEngine
         public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
         public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
         public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => a + (b - a) * Mathf.Clamp01(t);
-        public override string ToString() => $"({x}, {y}, {z})";
     }
 
     /// <summary>Keeps the Euler angles it was made from; enough for the game's rotations.</summary>
@@ -120,8 +115,6 @@ namespace UnityEngine
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
         public static float Clamp01(float v) => Math.Clamp(v, 0f, 1f);
         public static float Min(float a, float b) => Math.Min(a, b);
-        public static int Min(int a, int b) => Math.Min(a, b);
-        public static float Max(float a, float b) => Math.Max(a, b);
         public static int Max(int a, int b) => Math.Max(a, b);
         public static float Ceil(float f) => MathF.Ceiling(f);
     }
@@ -133,26 +126,21 @@ namespace UnityEngine
         public static void InitState(int seed) => _random = new System.Random(seed);
         public static float value => (float)_random.NextDouble();
         public static int Range(int min, int max) => min >= max ? min : _random.Next(min, max);
-        public static float Range(float min, float max) => min + (max - min) * value;
     }
 
     public static class Time
     {
         internal static double _time;
-        internal static double _unscaledTime;
 
-        public static float timeScale { get; set; } = 1;
         public static float time => (float)_time;
-        public static float deltaTime => Engine.FrameStep * timeScale;
+        public static float deltaTime => Engine.FrameStep;
         public static float unscaledDeltaTime => Engine.FrameStep;
-        public static float realtimeSinceStartup => (float)_unscaledTime;
         internal static int frameCount;
     }
 
     public static class Debug
     {
         public static void Log(object message) => Write("Log", message);
-        public static void LogWarning(object message) => Write("Warning", message);
         public static void LogError(object message) => Write("Error", message);
         public static void LogException(Exception exception) => Write("Exception", exception);
 
@@ -168,8 +156,7 @@ namespace UnityEngine
         public static bool isPlaying => true;
         public static bool runInBackground { get; set; }
 
-        public static string persistentDataPath => _persistentDataPath ??= Path.GetFullPath(
-            Environment.GetEnvironmentVariable("PERSISTENT_DATA_PATH") ?? "persistent");
+        public static string persistentDataPath => _persistentDataPath;
     }
 
     public static class Screen
@@ -184,11 +171,7 @@ namespace UnityEngine
         public const int NeverSleep = -1;
     }
 
-    public class YieldInstruction
-    {
-    }
-
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal readonly float _seconds;
 
@@ -198,7 +181,7 @@ namespace UnityEngine
         }
     }
 
-    public sealed class WaitForEndOfFrame : YieldInstruction
+    public sealed class WaitForEndOfFrame
     {
     }
 

@@ -8,7 +8,6 @@ namespace UnityEngine.Events
 {
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
-    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
     public abstract class UnityEventBase
     {
@@ -19,7 +18,6 @@ namespace UnityEngine.Events
         private UnityAction _calls;
 
         public void AddListener(UnityAction call) => _calls += call;
-        public void RemoveListener(UnityAction call) => _calls -= call;
         public void RemoveAllListeners() => _calls = null;
         public void Invoke() => _calls?.Invoke();
     }
@@ -29,19 +27,8 @@ namespace UnityEngine.Events
         private UnityAction<T0> _calls;
 
         public void AddListener(UnityAction<T0> call) => _calls += call;
-        public void RemoveListener(UnityAction<T0> call) => _calls -= call;
         public void RemoveAllListeners() => _calls = null;
         public void Invoke(T0 arg0) => _calls?.Invoke(arg0);
-    }
-
-    public class UnityEvent<T0, T1> : UnityEventBase
-    {
-        private UnityAction<T0, T1> _calls;
-
-        public void AddListener(UnityAction<T0, T1> call) => _calls += call;
-        public void RemoveListener(UnityAction<T0, T1> call) => _calls -= call;
-        public void RemoveAllListeners() => _calls = null;
-        public void Invoke(T0 arg0, T1 arg1) => _calls?.Invoke(arg0, arg1);
     }
 }
 
@@ -61,7 +48,7 @@ namespace UnityEngine.UI
     {
         [SerializeField] private Color m_Color = Color.white;
 
-        public virtual Color color
+        public Color color
         {
             get => m_Color;
             set => m_Color = value;
@@ -72,9 +59,9 @@ namespace UnityEngine.UI
 
     public class Text : Graphic
     {
-        [SerializeField] protected string m_Text = "";
+        [SerializeField] private string m_Text = "";
 
-        public virtual string text
+        public string text
         {
             get => m_Text;
             set => m_Text = value ?? "";
@@ -84,7 +71,6 @@ namespace UnityEngine.UI
     public class Image : Graphic
     {
         public Sprite sprite;
-        public float fillAmount = 1;
 
         public void SetNativeSize()
         {
@@ -93,7 +79,6 @@ namespace UnityEngine.UI
 
     public class RawImage : Graphic
     {
-        public Texture texture;
         public Rect uvRect = new Rect(0, 0, 1, 1);
     }
 

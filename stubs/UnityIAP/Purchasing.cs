@@ -10,8 +10,7 @@ namespace UnityEngine.Purchasing
     public enum ProductType
     {
         Consumable,
-        NonConsumable,
-        Subscription
+        NonConsumable
     }
 
     public enum InitializationFailureReason
@@ -23,8 +22,7 @@ namespace UnityEngine.Purchasing
 
     public enum PurchaseProcessingResult
     {
-        Complete,
-        Pending
+        Complete
     }
 
     public enum PurchaseFailureReason
@@ -56,11 +54,7 @@ namespace UnityEngine.Purchasing
         void RestoreTransactions(Action<bool> callback);
     }
 
-    public interface IPurchasingModule
-    {
-    }
-
-    public class StandardPurchasingModule : IPurchasingModule
+    public class StandardPurchasingModule
     {
         /// <summary>
         /// Set by tests: purchases then succeed with a receipt instead of being declined.
@@ -72,14 +66,14 @@ namespace UnityEngine.Purchasing
 
     public class IDs
     {
-        public void Add(string id, params string[] stores) { }
+        public void Add(string id, string store) { }
     }
 
     public class ConfigurationBuilder
     {
         internal readonly List<string> ProductIds = new List<string>();
 
-        public static ConfigurationBuilder Instance(IPurchasingModule module) => new ConfigurationBuilder();
+        public static ConfigurationBuilder Instance(StandardPurchasingModule module) => new ConfigurationBuilder();
 
         public void AddProduct(string id, ProductType type) => ProductIds.Add(id);
 
@@ -103,9 +97,6 @@ namespace UnityEngine.Purchasing
     {
         public List<ProductCatalogItem> allProducts = new List<ProductCatalogItem>();
 
-        /// <summary>
-        /// Reads Resources/IAPProductCatalog.json beside the program, else gives an empty catalog.
-        /// </summary>
         public static ProductCatalog LoadDefaultCatalog()
         {
             var path = Path.Combine(AppContext.BaseDirectory, "Resources", "IAPProductCatalog.json");

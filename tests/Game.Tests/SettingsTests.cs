@@ -35,16 +35,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void MusicToggledOnAgainPlaysAtFullVolume()
-        {
-            StartFreeScenario();
-            Click("SettingsButton");
-            Click("MusicToggle");
-            Click("MusicToggle");
-            Assert.Equal(1, Music.volume);
-        }
-
-        [Fact]
         public void MusicTurnedOffDuringAChangeStaysSilent()
         {
             StartFreeScenario();

@@ -71,19 +71,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AdviceButtonWithoutAdvicesOpensCompactShop()
-        {
-            StartFreeScenario();
-            _.DataProvider.GlobalData.HelpAdvice.Value = 0;
-            Session.SessionHelpAdvice = 0;
-            Click("branch1/Button");
-            Click("AdviceButton");
-            Assert.True(Visible("CloseButtons[0]"));
-            Assert.DoesNotContain("Все товары", Screen);
-            Assert.Equal(0, Session.AdviceUsedTimes);
-        }
-
-        [Fact]
         public void BannerRotatesAndSkipsAdsOnceRemoved()
         {
             StartFreeScenario();

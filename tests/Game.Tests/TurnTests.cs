@@ -86,6 +86,7 @@ namespace Game.Tests
             Click("branch1/Button");
             Click("AdviceButton");
             Assert.True(Visible("CloseButtons[0]"));
+            Assert.DoesNotContain("Все товары", Screen);
             Assert.Equal("", TextOf("PositiveTasks"));
             Assert.Equal(1, Session.AdviceUsedTimes);
         }
