@@ -78,13 +78,26 @@ namespace Game.Tests
             Assert.True(Visible("MoneyBlock/BuyMoney"));
             Assert.False(Visible("UseAdvice"));
 
+            UnityEngine.Analytics.Analytics.SentEvents.Clear();
             Click("JustLoseButton");
             Assert.Contains("Казна пуста. Войско разбежалось, бояре свергли вас с престола.", Screen);
             Assert.Equal("Казна пуста", TextOf("LoseShortText"));
+            Assert.Equal(true, LoseEvent()["firstGame"]);
             Restart();
             Assert.True(Visible("StartGameButton"));
             Assert.False(Visible("LoadGameButton"));
+
+            // The next start of the game is no longer the first.
+            UnityEngine.Analytics.Analytics.SentEvents.Clear();
+            Click("StartGameButton");
+            Click("scenario1/Button");
+            Play((1, true), (2, true));
+            Click("JustLoseButton");
+            Assert.Equal(false, LoseEvent()["firstGame"]);
         }
+
+        private static System.Collections.Generic.IDictionary<string, object> LoseEvent() =>
+            UnityEngine.Analytics.Analytics.SentEvents.Single(e => e.Key == "session_lose").Value;
 
         [Theory]
         [InlineData(0, "Казна пуста! Найти денег?")]

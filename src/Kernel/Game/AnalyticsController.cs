@@ -17,6 +17,8 @@ namespace Kernel.Game
 
 		public void Initialize()
 		{
+			// Read before IAPModule marks the first start as done.
+			_isFirstGame = !_.DataProvider.GlobalData.IsNotFirstGameStart;
 			Analytics.CustomEvent("version", new Dictionary<string, object>()
 			{
 				{"game_version", Application.version}
@@ -27,8 +29,6 @@ namespace Kernel.Game
 
 		public void Dispose()
 		{
-			// _isFirstGame is never set in this class, so this event and the firstGame fields stay
-			// false here unless set elsewhere.
 			if (_isFirstGame)
 			{
 				// Time.time is seconds since startup, so this reports total play time for the
