@@ -6,8 +6,8 @@ namespace GUI
     public enum GUIControllers
     {
         MainMenu = 0,
-        GameEventScreen = 3,
-        LoseRollbackScreen = 4,
-        LoadingScreen = 7
+        GameEventScreen = 4,
+        LoseRollbackScreen = 5,
+        LoadingScreen = 8
     }
 }

@@ -17,10 +17,10 @@ namespace GUI
         /// </summary>
         public enum LayerOrder
         {
-            BaseScreen = 0,
-            GameTopInformerScreen = 1,
-            PopUpScreen = 5,
-            MessageBox = 6
+            BaseScreen = 1,
+            GameTopInformerScreen = 2,
+            PopUpScreen = 6,
+            MessageBox = 7
         }
 
         private Transform[] _layers;

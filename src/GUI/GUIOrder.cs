@@ -6,6 +6,6 @@ namespace GUI
     public enum GUIOrder
     {
         Normal = 0,
-        High = 2
+        High = 3
     }
 }

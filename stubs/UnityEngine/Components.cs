@@ -43,7 +43,6 @@ namespace UnityEngine
     public class CanvasGroup : Behaviour
     {
         public float alpha = 1;
-        public bool interactable = true;
     }
 
     public class Sprite : Object

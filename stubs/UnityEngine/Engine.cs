@@ -14,11 +14,10 @@ namespace UnityEngine
     public sealed class Coroutine
     {
         internal MonoBehaviour Owner;
-        internal readonly Stack<IEnumerator> Stack = new Stack<IEnumerator>();
+        internal IEnumerator Routine;
         internal double WaitUntil;
         internal int Frame;
         internal bool EndOfFrame;
-        internal Coroutine WaitingFor;
         internal bool Done;
     }
 
@@ -60,10 +59,7 @@ namespace UnityEngine
                 if (Alive(mb))
                 {
                     mb._started = true;
-                    if (Send(mb, "Start") is IEnumerator routine)
-                    {
-                        mb.StartCoroutine(routine);
-                    }
+                    Send(mb, "Start");
                 }
             }
             foreach (var mb in live.Where(m => m._started))
@@ -249,8 +245,7 @@ namespace UnityEngine
 
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
-            var c = new Coroutine { Owner = owner };
-            c.Stack.Push(routine);
+            var c = new Coroutine { Owner = owner, Routine = routine };
             _coroutines.Add(c);
             Step(c);
             return c;
@@ -269,8 +264,7 @@ namespace UnityEngine
         {
             foreach (var c in _coroutines.ToArray())
             {
-                if (!c.Done && c.EndOfFrame == endOfFrame && (c.WaitingFor == null || c.WaitingFor.Done)
-                    && Time.frameCount >= c.Frame && Time._time + 1e-4 >= c.WaitUntil)
+                if (!c.Done && c.EndOfFrame == endOfFrame && Time.frameCount >= c.Frame && Time._time + 1e-4 >= c.WaitUntil)
                 {
                     Step(c);
                 }
@@ -279,53 +273,32 @@ namespace UnityEngine
 
         private static void Step(Coroutine c)
         {
-            c.WaitingFor = null;
             c.EndOfFrame = false;
             c.WaitUntil = 0;
             c.Frame = Time.frameCount + 1;
-            while (!c.Done)
+            bool moved;
+            try
             {
-                var top = c.Stack.Peek();
-                bool moved;
-                try
-                {
-                    moved = top.MoveNext();
-                }
-                catch (Exception e)
-                {
-                    Debug.LogException(e);
-                    StopCoroutines(x => x == c);
-                    return;
-                }
-                if (!moved)
-                {
-                    c.Stack.Pop();
-                    if (c.Stack.Count == 0)
-                    {
-                        c.Done = true;
-                        _coroutines.Remove(c);
-                    }
-                    continue;
-                }
-                switch (top.Current)
-                {
-                    case IEnumerator nested:
-                        c.Stack.Push(nested);
-                        continue;
-                    case Coroutine other when !other.Done:
-                        c.WaitingFor = other;
-                        return;
-                    case Coroutine _:
-                        continue;
-                    case WaitForSeconds wait:
-                        c.WaitUntil = Time._time + wait._seconds;
-                        return;
-                    case WaitForEndOfFrame _:
-                        c.EndOfFrame = true;
-                        return;
-                    default:
-                        return;
-                }
+                moved = c.Routine.MoveNext();
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+                moved = false;
+            }
+            if (!moved)
+            {
+                StopCoroutines(x => x == c);
+                return;
+            }
+            switch (c.Routine.Current)
+            {
+                case WaitForSeconds wait:
+                    c.WaitUntil = Time._time + wait._seconds;
+                    break;
+                case WaitForEndOfFrame _:
+                    c.EndOfFrame = true;
+                    break;
             }
         }
     }

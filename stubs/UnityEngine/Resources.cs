@@ -200,18 +200,12 @@ namespace UnityEngine
                 {
                     return token.ToObject(type);
                 }
-                if (type == typeof(Color) || type == typeof(Color32))
+                if (type == typeof(Color))
                 {
                     var hex = ((string)token).TrimStart('#');
                     uint v = Convert.ToUInt32(hex, 16);
                     v = hex.Length == 6 ? v << 8 | 0xFF : v;
-                    var c = new Color((v >> 24) / 255f, (v >> 16 & 255) / 255f, (v >> 8 & 255) / 255f, (v & 255) / 255f);
-                    return type == typeof(Color) ? c : (object)(Color32)c;
-                }
-                if (type == typeof(Vector2) || type == typeof(Vector3))
-                {
-                    var a = token.ToObject<float[]>();
-                    return type == typeof(Vector2) ? new Vector2(a[0], a[1]) : (object)new Vector3(a[0], a[1], a.Length > 2 ? a[2] : 0);
+                    return new Color((v >> 24) / 255f, (v >> 16 & 255) / 255f, (v >> 8 & 255) / 255f, (v & 255) / 255f);
                 }
                 if (typeof(Object).IsAssignableFrom(type) && token.Type == JTokenType.String)
                 {

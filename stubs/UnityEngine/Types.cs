@@ -90,8 +90,6 @@ namespace UnityEngine
         }
 
         public static implicit operator Color(Color32 c) => new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
-        public static implicit operator Color32(Color c) => new Color32(B(c.r), B(c.g), B(c.b), B(c.a));
-        private static byte B(float f) => (byte)Math.Round(Mathf.Clamp01(f) * 255);
     }
 
     public struct Rect

@@ -86,19 +86,7 @@ namespace UnityEngine.UI
     {
         public bool interactable = true;
 
-        /// <summary>Interactable, and no enclosing CanvasGroup forbids it.</summary>
-        internal bool IsInteractable()
-        {
-            for (var t = transform; t != null; t = t.parent)
-            {
-                var group = t.GetComponent<CanvasGroup>();
-                if (group != null && !group.interactable)
-                {
-                    return false;
-                }
-            }
-            return interactable && enabled;
-        }
+        internal bool IsInteractable() => interactable && enabled;
     }
 
     public class Button : Selectable

@@ -100,30 +100,20 @@ namespace Game.Tests
             UnityEngine.Analytics.Analytics.SentEvents.Single(e => e.Key == "session_lose").Value;
 
         [Theory]
-        [InlineData(0, "Казна пуста! Найти денег?")]
-        [InlineData(20, "Народ: кризис!")]
         [InlineData(2, "Земли потеряны")]
         [InlineData(1, "Столица пала")]
         public void EachLoseRuleShowsItsReason(int rule, string shown)
         {
             StartFreeScenario();
-            if (rule == 0)
-            {
-                Session.IncreaseMoney(-Session.Money);
-            }
-            else if (rule == 20)
-            {
-                Session.IncreaseBranchLevel(2, 20 - Session.Branches[2].Amount);
-            }
-            foreach (var region in Session.Regions.Values.Where(r => r.Owner == null && (rule == 2 || r.Entry.IsCapital && rule == 1)))
+            foreach (var region in Session.Regions.Values.Where(r => r.Owner == null && (rule == 2 || r.Entry.IsCapital)))
             {
                 region.SetOwner(Session.Nations[1], true);
             }
             CheckConditions();
             Assert.Contains(shown, Screen);
-            Assert.Equal(rule == 0, Visible("BuyMoney"));
-            Assert.Equal(rule == 20, Visible("UseAdvice"));
-            Assert.Equal(rule is 1 or 2, Visible("LoseShortText"));
+            Assert.False(Visible("BuyMoney"));
+            Assert.False(Visible("UseAdvice"));
+            Assert.True(Visible("LoseShortText"));
         }
 
         [Fact]

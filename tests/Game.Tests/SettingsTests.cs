@@ -83,14 +83,26 @@ namespace Game.Tests
             Assert.Equal("Audio/MainMenu", MusicClip);
         }
 
+        /// <summary>
+        /// The GUI layer a view lies in; layers are made in this order under the GUI root.
+        /// </summary>
+        private static int Layer(string view) => int.Parse(Engine.Find(view).transform.parent.name.Substring("Layer".Length));
+
         [Fact]
-        public void TutorialButtonOpensTheTutorial()
+        public void SettingsShopAndScenarioListDrawOverTheScreensTheyOpenFrom()
         {
-            StartFreeScenario();
-            Click("BuildingsButton");
+            Start();
+            var mainMenu = Layer("MainMenuScreen");
+            Click("StartGameButton");
+            Assert.True(Layer("ScenarioSelectScreen") > mainMenu);
+            Click("scenario1/Button");
+            Click("SkipButton");
+
             Click("SettingsButton");
-            Click("TutorialButton");
-            Assert.True(Visible("SkipButton"));
+            Assert.True(Layer("SettingsScreen") > Layer("BranchScreen"));
+            Click("CloseButton");
+            Click("ShopButtons[0]");
+            Assert.True(Layer("ShopScreen") > Layer("BranchScreen"));
         }
 
         [Fact]

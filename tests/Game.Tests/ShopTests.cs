@@ -24,9 +24,7 @@ namespace Game.Tests
             Click("IAPBuyButtons[0].Button");
             Assert.Contains("Покупка не удалась", Screen);
             Click("SecondButton");
-            Click("IAPBuyButtons[2].Button");
-            Assert.Contains("Видео недоступно, попробуйте позже", Screen);
-            Click("FirstButton");
+            Assert.Contains("[VideoButtons[0].Button] (disabled)", Screen);
             Click("RemoveAd.Button");
             Assert.Equal(advices, Advices);
             Assert.False(_.DataProvider.GlobalData.IsAdRemoved);

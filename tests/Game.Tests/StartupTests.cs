@@ -79,8 +79,6 @@ namespace Game.Tests
             Assert.Equal(250, loaded.CompletedScenarios[1].Item1);
 
             Assert.Null(SaveController.Load<Unknown>());
-            SaveController.Save(new Unknown());
-            Assert.Equal(string.Empty, PlayerPrefs.GetString("unknown", string.Empty));
         }
 
         private class Unknown

@@ -133,6 +133,36 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void DefeatedNationMakesNoMoreProposals()
+        {
+            StartFreeScenario();
+            EndTurn(3, true);
+            EndTurn(2, false);
+            Click("SecondButton", 8);
+            EndTurn(1, false);
+            EndTurn(3, true);
+            Assert.Contains("Орда желает заключить мир", Screen);
+            Click("FirstButton", 8);
+
+            var horde = Session.Nations[1];
+            horde.CurrentRegions.Where(r => r.Entry.Id != 4).ToList().ForEach(r => r.SetOwner(null, true));
+            Click("MapButton");
+            Click("Regions[3]");
+            Click("AttackButton");
+            Click("FirstButton");
+            Engine.Set("ArmyCountSlider", 3);
+            Click("ArmyCountButtonOk");
+            Session.DelayedPercentage = 100;
+            Click("BackButton");
+            PlayTurn(2, false);
+            Assert.Contains("Государство Орда повержено", Screen);
+            Click("FirstButton", 8);
+
+            Assert.DoesNotContain("Орда желает заключить мир", Screen);
+            Assert.Contains("Литва предлагает торговое соглашение", Screen);
+        }
+
+        [Fact]
         public void PeacefulConspiracyPaysItsPrice()
         {
             StartRecordingMoney();

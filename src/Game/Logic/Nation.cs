@@ -79,10 +79,16 @@ namespace Game.Logic
 
         /// <summary>
         /// Turn callback. Each path must invoke the callback exactly once, including both message
-        /// box answers.
+        /// box answers. A nation no longer in the session makes no proposal.
         /// </summary>
         private void OnTurnStart(Action callback)
         {
+            if (!_.GameController.CurrentSession.Nations.ContainsKey(Entry.Id))
+            {
+                callback.SafeInvoke();
+                return;
+            }
+
             if (_waitBeforeProposal > 0)
             {
                 _waitBeforeProposal--;

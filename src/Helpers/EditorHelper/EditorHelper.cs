@@ -35,7 +35,6 @@ namespace Helpers.EditorHelper
         [Serializable]
         public class AudioClipJson
         {
-            public string Path;
         }
 
         [Serializable]
