@@ -55,15 +55,15 @@ namespace Audio
             {
                 return;
             }
-            // Fades out over 0.5 seconds, then swaps the clip and fades up to the settings cap, so
-            // a change takes about one second.
+            // Fades out over 0.5 seconds, then swaps the clip and fades up to the stored volume
+            // under the settings cap, so a change takes about one second.
             _source.DOFade(LerpVolume(0, _.DataProvider.Settings.MusicVolume), 0.5f)
                 .OnComplete(() =>
                 {            
                     _source.Stop();
                     _source.clip = clip.Item1;
                     _source.Play();
-                    _source.DOFade(LerpVolume(1, _.DataProvider.Settings.MusicVolume), 0.5f);
+                    _source.DOFade(LerpVolume(MusicVolume, _.DataProvider.Settings.MusicVolume), 0.5f);
 
                 });
         }

@@ -225,7 +225,7 @@ namespace Game
 
         public void SettingsSetActive(bool isActive)
         {
-            @_.GUIManager.SettingsScreen.SetActive(true);
+            @_.GUIManager.SettingsScreen.SetActive(isActive);
         }
 
         public void TutorialSetActive(bool isActive)

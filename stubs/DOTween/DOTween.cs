@@ -57,6 +57,21 @@ namespace DG.Tweening
             }
         }
 
+        // Stops the target's tweens; with complete they first jump to their end and call OnComplete.
+        internal static void Kill(UnityEngine.Object target, bool complete)
+        {
+            var killed = _tweens.FindAll(t => t._target == target);
+            foreach (var tween in killed)
+            {
+                _tweens.Remove(tween);
+                if (complete)
+                {
+                    tween._apply(1);
+                    tween._onComplete?.Invoke();
+                }
+            }
+        }
+
         internal static Tweener To<T>(UnityEngine.Object target, float duration, T start, Action<T, float> apply)
         {
             var tween = new Tweener { _target = target, _duration = duration, _apply = k => apply(start, k) };
@@ -92,6 +107,8 @@ namespace DG.Tweening
         {
             return DOTween.To(target, duration, target.color, (s, k) => target.color = Color.Lerp(s, endValue, k));
         }
+
+        public static void DOKill(this Component target, bool complete = false) => DOTween.Kill(target, complete);
 
         public static Tweener SetEase(this Tweener tween, Ease ease) => tween;
 

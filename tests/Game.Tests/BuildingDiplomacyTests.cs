@@ -59,6 +59,8 @@ namespace Game.Tests
             Assert.False(Visible("UpgradeProductionContainer"));
             Assert.True(Visible("MaxLevelContainer"));
             Assert.False(Engine.Click("InfoInformer/UpgradeButton"));
+            Assert.False(Session.TryIncreaseBuildingLevel(2));
+            Assert.Equal(1, Session.Buildings[2].Level);
         }
 
         [Fact]

@@ -54,6 +54,8 @@ namespace Behaviours.Map
                 return;
             }
             _isSelected = isSelected;
+            // A running highlight tween ends first, so the offset applies to the true colour.
+            TerritoryImage.DOKill(true);
             if (_isSelected)
             {
                 TerritoryImage.DOColor(TerritoryImage.color + _selectionFade, .25f).SetEase(Ease.OutBack);

@@ -46,6 +46,8 @@ namespace GUI.Loading
                 callback.SafeInvoke();
                 return;
             }
+            // A fade-out still running from FinishLoading ends first, so it cannot hide this load.
+            Informer.Fader.DOKill(true);
             // Set before the fade starts, so a second call during the fade takes the early path.
             IsLoading = true;
             SetActive(true);

@@ -69,6 +69,10 @@ namespace Game.Logic
         #region PUBLIC
         public bool TryIncreaseLevel()
         {
+            // A null price marks the highest level: there is no next level to pay for.
+            if(CurrentPrice == null)
+                return false;
+
             // Every price task is checked before any is run, so a failed upgrade takes no
             // resources.
             if(CurrentPrice.Any(p => !p.Check()))

@@ -44,7 +44,7 @@ namespace Game.Task
 
         public override string ToString()
         {
-            return String.Format("set {0} to {1}", Amount.ToSignString(), @_.GameController.CurrentSession.Branches[BranchId].Entry.Name);
+            return String.Format("set {0} to {1}", @_.GameController.CurrentSession.Branches[BranchId].Entry.Name, Amount);
         }
     }
 }

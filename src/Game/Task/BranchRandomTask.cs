@@ -25,7 +25,7 @@ namespace Game.Task
             // Each picked id is removed from the pool, so no branch is chosen twice in one run.
             int[] branchIds = @_.GameController.CurrentSession.Branches.Keys.ToList().ToArray();
 
-            for (int i = 0; i < TimesCount; i++)
+            for (int i = 0; i < TimesCount && branchIds.Length > 0; i++)
             {
                 int id = branchIds[UnityEngine.Random.Range(0, branchIds.Length)];
                 branchIds = branchIds.Where(b => b != id).ToArray();
