@@ -46,11 +46,11 @@ namespace Game
         {
             // One prison task per branch, each lowering that branch by 1. These are prebuilt for
             // OnPutToPrison.
-            _toPrisonTasks = @_.GameController.CurrentSession.Branches.Select(b => new TaskEntry
+            _toPrisonTasks = _.GameController.CurrentSession.Branches.Select(b => new TaskEntry
                 {
                     Id = -1, Name = "Generated_toPrisonTask", Data = new BrachConcreteTask {Amount = -1, BranchId = b.Key}
                 }).ToList().AsReadOnly();
-            _topInfoScreen = @_.GUIManager.InitializeComponent<TopInfoScreen>();
+            _topInfoScreen = _.GUIManager.InitializeComponent<TopInfoScreen>();
 
             _branchGameController = new Controller.BranchGameController(this);
             _mapController = new MapController(this);
@@ -58,26 +58,26 @@ namespace Game
             _resultGameController = new Controller.ResultGameController(this);
             _gameEventControoler = new GameEventController(this);
 
-            var session = @_.GameController.CurrentSession;
+            var session = _.GameController.CurrentSession;
             session.OnMoneyUpdated += OnMoneyUpdated;
             session.OnStartTurn += OnStartTurn;
-            @_.GameController.HelpAdviceManager.OnHelpAdviceCountUpdate += OnAdviceUpdated;
+            _.GameController.HelpAdviceManager.OnHelpAdviceCountUpdate += OnAdviceUpdated;
 
             _topInfoScreen.OnMoneyUpdated(session.Money);
-            _topInfoScreen.OnAdviceUpdated(@_.GameController.HelpAdviceManager.HelpAdviceCount);
+            _topInfoScreen.OnAdviceUpdated(_.GameController.HelpAdviceManager.HelpAdviceCount);
             _topInfoScreen.SetTurn(session.Turn);
             _topInfoScreen.SetActive(true);
 
             // The game event controller is activated before the other screens are created.
             _gameEventControoler.Activate(null);
 
-            EndResultScreen = @_.GUIManager.InitializeComponent<EndResultScreen>();
-            DiplomacyScreen = @_.GUIManager.InitializeComponent<DiplomacyScreen>();
-            ShopScreen = @_.GUIManager.InitializeComponent<ShopScreen>();
-            LoseRollbackScreen = @_.GUIManager.InitializeComponent<LoseRollbackScreen>();
+            EndResultScreen = _.GUIManager.InitializeComponent<EndResultScreen>();
+            DiplomacyScreen = _.GUIManager.InitializeComponent<DiplomacyScreen>();
+            ShopScreen = _.GUIManager.InitializeComponent<ShopScreen>();
+            LoseRollbackScreen = _.GUIManager.InitializeComponent<LoseRollbackScreen>();
             
             // The tutorial opens on top of the branch view until it has been shown once.
-            if (@_.DataProvider.GlobalData.IsTutorialShown == false)
+            if (_.DataProvider.GlobalData.IsTutorialShown == false)
             {
                 TutorialSetActive(true);
             }
@@ -87,7 +87,7 @@ namespace Game
 
         private void OnStartTurn()
         {
-            _topInfoScreen.SetTurn(@_.GameController.CurrentSession.Turn);
+            _topInfoScreen.SetTurn(_.GameController.CurrentSession.Turn);
         }
 
         private void OnMoneyUpdated(int amount)
@@ -102,7 +102,7 @@ namespace Game
 
         public void ShowBranchQuestion(Branch branch)
         {
-            var session = @_.GameController.CurrentSession;
+            var session = _.GameController.CurrentSession;
             session.LastUsedBranchId = branch.Entry.Id;
             Dictionary<int, List<Question>> byTurnQuestions;
             if (session.Questions.TryGetValue(session.Turn, out byTurnQuestions) == false)
@@ -146,12 +146,12 @@ namespace Game
                     // start the next turn. StartTurn runs only after the branch view is active.
                     _resultGameController.CompleteTurn(prisonTasks, delegate
                     {
-                        @_.GameController.CurrentSession.EndTurn();
+                        _.GameController.CurrentSession.EndTurn();
                         _resultGameController.Deactivate(delegate
                         {
                             _branchGameController.Activate(delegate
                             {
-                                @_.GameController.CurrentSession.StartTurn();
+                                _.GameController.CurrentSession.StartTurn();
                             });
                         });
                     });
@@ -169,12 +169,12 @@ namespace Game
                     // chose.
                     _resultGameController.CompleteTurn(result, delegate
                     {
-                        @_.GameController.CurrentSession.EndTurn();
+                        _.GameController.CurrentSession.EndTurn();
                         _resultGameController.Deactivate(delegate
                         {
                             _branchGameController.Activate(delegate
                             {
-                                @_.GameController.CurrentSession.StartTurn();
+                                _.GameController.CurrentSession.StartTurn();
                             });
                         });
                     });
@@ -225,19 +225,19 @@ namespace Game
 
         public void SettingsSetActive(bool isActive)
         {
-            @_.GUIManager.SettingsScreen.SetActive(isActive);
+            _.GUIManager.SettingsScreen.SetActive(isActive);
         }
 
         public void TutorialSetActive(bool isActive)
         {
             if (isActive)
             {
-                _tutorialScreen = @_.GUIManager.InitializeComponent<TutorialScreen>();
+                _tutorialScreen = _.GUIManager.InitializeComponent<TutorialScreen>();
                 _tutorialScreen.SetActive(true);
             }
             else
             {
-                @_.GUIManager.DisposeScreen(_tutorialScreen);
+                _.GUIManager.DisposeScreen(_tutorialScreen);
                 _tutorialScreen = null;
             }
         }
@@ -248,18 +248,18 @@ namespace Game
         /// </summary>
         public void Dispose()
         {
-            @_.GameController.HelpAdviceManager.OnHelpAdviceCountUpdate -= OnAdviceUpdated;
+            _.GameController.HelpAdviceManager.OnHelpAdviceCountUpdate -= OnAdviceUpdated;
             _mapController.Dispose();
             _gameEventControoler.Dispose();
             _resultGameController.Dispose();
             _questionGameController.Dispose();
             _branchGameController.Dispose();
             
-            @_.GUIManager.DisposeScreen(_topInfoScreen);
-            @_.GUIManager.DisposeScreen(EndResultScreen);
-            @_.GUIManager.DisposeScreen(DiplomacyScreen);
-            @_.GUIManager.DisposeScreen(ShopScreen);
-            @_.GUIManager.DisposeScreen(LoseRollbackScreen);
+            _.GUIManager.DisposeScreen(_topInfoScreen);
+            _.GUIManager.DisposeScreen(EndResultScreen);
+            _.GUIManager.DisposeScreen(DiplomacyScreen);
+            _.GUIManager.DisposeScreen(ShopScreen);
+            _.GUIManager.DisposeScreen(LoseRollbackScreen);
             _tutorialScreen?.Dispose();
         }
     }

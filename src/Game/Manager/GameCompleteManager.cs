@@ -194,7 +194,7 @@ namespace Game.Manager
                                          ? string.Format(entry.LoseTextByReasons[(int)loseType], brokenBranch.Entry.Name)
                                          : entry.LoseTextByReasons[(int)loseType];
                         _controller.ScenarioController.EndResultScreen.ShowLose(session, playerScore, targetScore, (int)loseType, reason, _controller.EndGame);
-                        @_.AnalyticsController.SessionLose(session, loseType);
+                        _.AnalyticsController.SessionLose(session, loseType);
                     });
                 }
                 else
@@ -208,7 +208,7 @@ namespace Game.Manager
                     // Only a higher score replaces the stored best. An equal score keeps the old
                     // stars and is not a record. The first completion is stored but not flagged as
                     // a record.
-                    if (@_.DataProvider.GlobalData.CompletedScenarios.TryGetValue(entry.Id, out lastResult))
+                    if (_.DataProvider.GlobalData.CompletedScenarios.TryGetValue(entry.Id, out lastResult))
                     {
                         if (lastResult.Item1 < playerScore)
                         {
@@ -221,11 +221,11 @@ namespace Game.Manager
                     }
                     else
                     {
-                        @_.DataProvider.GlobalData.CompletedScenarios.Add(entry.Id, Helpers.Tuple.Create(playerScore, stars));
+                        _.DataProvider.GlobalData.CompletedScenarios.Add(entry.Id, Helpers.Tuple.Create(playerScore, stars));
                     }
 
                     _controller.ScenarioController.EndResultScreen.ShowWin(session, playerScore, targetScore, stars, isRecord, capturedRegions, fortLevels, _controller.EndGame);
-                    @_.AnalyticsController.SessionWin(session);
+                    _.AnalyticsController.SessionWin(session);
                 }
             }
         }

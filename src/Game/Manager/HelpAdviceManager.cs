@@ -23,10 +23,10 @@ namespace Game.Manager
         {
             get
             {
-                var result = @_.DataProvider.GlobalData.HelpAdvice.Value;
-                if (@_.GameController.CurrentSession != null)
+                var result = _.DataProvider.GlobalData.HelpAdvice.Value;
+                if (_.GameController.CurrentSession != null)
                 {
-                    result += @_.GameController.CurrentSession.SessionHelpAdvice;
+                    result += _.GameController.CurrentSession.SessionHelpAdvice;
                 }
 
                 return result;
@@ -40,9 +40,9 @@ namespace Game.Manager
 
         public void AddAmount(int amount)
         {
-            @_.DataProvider.GlobalData.HelpAdvice.Value += amount;
+            _.DataProvider.GlobalData.HelpAdvice.Value += amount;
             OnHelpAdviceCountUpdate.SafeInvoke(HelpAdviceCount);
-            @_.DataProvider.GlobalData.PrefSave();
+            _.DataProvider.GlobalData.PrefSave();
         }
 
         /// <summary>
@@ -78,7 +78,7 @@ namespace Game.Manager
 
         public bool HaveHelpAdvice(int count) { return HelpAdviceCount >= count; }
 
-        public void TryAccureHelpAdvice() { @_.GameController.ScenarioController.ShopSetActive(true, false); }
+        public void TryAccureHelpAdvice() { _.GameController.ScenarioController.ShopSetActive(true, false); }
 
         public bool TryUseHelpAdvice() { return TryUseHelpAdvice(1); }
 
@@ -97,19 +97,19 @@ namespace Game.Manager
             // Session hints are spent before global ones, so global hints are kept when possible.
             for (int i = 0; i < count; i++)
             {
-                if (@_.GameController.CurrentSession.SessionHelpAdvice > 0)
+                if (_.GameController.CurrentSession.SessionHelpAdvice > 0)
                 {
-                    @_.GameController.CurrentSession.SessionHelpAdvice--;
+                    _.GameController.CurrentSession.SessionHelpAdvice--;
                 }
                 else
                 {
-                    @_.DataProvider.GlobalData.HelpAdvice.Value--;
+                    _.DataProvider.GlobalData.HelpAdvice.Value--;
                 }
             }
             
             OnHelpAdviceCountUpdate.SafeInvoke(HelpAdviceCount);
             // Saved after every use, including when only session hints changed.
-            @_.DataProvider.GlobalData.PrefSave();
+            _.DataProvider.GlobalData.PrefSave();
             return true;
         }
     }

@@ -125,7 +125,7 @@ namespace Game.Session
 
             // Only player attacks are reported to analytics.
             if (nation == null)
-                @_.AnalyticsController.PlayerAttackedRegion(target, tuple.Item3, regionCaptured);
+                _.AnalyticsController.PlayerAttackedRegion(target, tuple.Item3, regionCaptured);
         }
 
         /// <summary>
@@ -140,15 +140,15 @@ namespace Game.Session
             Turn = 0;
 
             EndTurnTasks = Scenario.EndTurnTasks
-                .Select(t => @_.DataProvider.TaskEntries[t])
+                .Select(t => _.DataProvider.TaskEntries[t])
                 .ToList()
                 .AsReadOnly();
             Regions = Scenario.MapRegionEntries.ToDictionary(e => e.Id, e => new RegionController(e, Scenario.FortTaskPriceByLevel, Scenario.FortDefenceByLevel, Scenario.Color.Color));
-            Branches = Scenario.BranchIds.ToDictionary(id => id, id => new Branch(@_.DataProvider.BranchEntries[id], Scenario.InitialBranchAmounts.First(p => p.Item0 == id).Item1));
-            Buildings = Scenario.BuildingIds.ToDictionary(id => id, id => new Building(@_.DataProvider.BuildingEntries[id], Scenario.InitialBuildingLevels.First(p => p.Item0 == id).Item1));
-            GameEvents = Scenario.GameEventIds.ToDictionary(id => id, id => new GameEvent(@_.DataProvider.GameEventEntries[id]));
+            Branches = Scenario.BranchIds.ToDictionary(id => id, id => new Branch(_.DataProvider.BranchEntries[id], Scenario.InitialBranchAmounts.First(p => p.Item0 == id).Item1));
+            Buildings = Scenario.BuildingIds.ToDictionary(id => id, id => new Building(_.DataProvider.BuildingEntries[id], Scenario.InitialBuildingLevels.First(p => p.Item0 == id).Item1));
+            GameEvents = Scenario.GameEventIds.ToDictionary(id => id, id => new GameEvent(_.DataProvider.GameEventEntries[id]));
             // Nations are built after Regions because each Nation is given the region map.
-            Nations = Scenario.Nations.ToDictionary(h => h.NationId, h => new Nation(@_.DataProvider.NationEntries[h.NationId], h, Regions));
+            Nations = Scenario.Nations.ToDictionary(h => h.NationId, h => new Nation(_.DataProvider.NationEntries[h.NationId], h, Regions));
 
             Questions = new Dictionary<int, Dictionary<int, List<Question>>>();
 
@@ -156,7 +156,7 @@ namespace Game.Session
             // turn and branch keep their order.
             foreach (int questionId in Extensions.ParseInterval(Scenario.QuestionIds))
             {
-                Question question = new Question(@_.DataProvider.QuestionEntries[questionId]);
+                Question question = new Question(_.DataProvider.QuestionEntries[questionId]);
                 int turnIndex = question.Entry.TurnIndex;
                 int branchId = question.Entry.BranchId;
 
@@ -287,11 +287,11 @@ namespace Game.Session
             _turnCallbackStart.InvokeAllByOne(() =>
             {
                 SaveController.SaveSession(this);
-                @_.GameController.GameCompleteManager.CheckConditions(this);
+                _.GameController.GameCompleteManager.CheckConditions(this);
                 OnStartTurn.SafeInvoke();
 
-                if (@_.DataProvider.DataRaw.BannerTurnIndex.Contains(Turn))
-                    @_.IAPModule.ShowBanner();
+                if (_.DataProvider.DataRaw.BannerTurnIndex.Contains(Turn))
+                    _.IAPModule.ShowBanner();
             });
         }
 

@@ -12,12 +12,12 @@ namespace Game.States
 
         private void OnScenarioClick(ScenarioEntry scenarioEntry)
         {
-            @_.GameController.StartSession(scenarioEntry);
+            _.GameController.StartSession(scenarioEntry);
         }
 
         public void Activate(System.Action callback)
         {
-            _screen = @_.GUIManager.InitializeComponent<ScenarioSelectScreen>();
+            _screen = _.GUIManager.InitializeComponent<ScenarioSelectScreen>();
             _screen.Initialize();
             _screen.OnScenarioClick += OnScenarioClick;
             _screen.SetActive(true);
@@ -29,7 +29,7 @@ namespace Game.States
         {
             _screen.OnScenarioClick -= OnScenarioClick;
             _screen.SetActive(false);
-            @_.GUIManager.DisposeScreen<ScenarioSelectScreen>(_screen);
+            _.GUIManager.DisposeScreen<ScenarioSelectScreen>(_screen);
             _screen = null;
 
             callback.SafeInvoke();

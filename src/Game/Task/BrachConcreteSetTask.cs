@@ -25,8 +25,8 @@ namespace Game.Task
         /// </summary>
         public override void Run()
         {
-            int prevAmount = @_.GameController.CurrentSession.Branches[BranchId].Amount;
-            @_.GameController.CurrentSession.IncreaseBranchLevel(BranchId, Amount - prevAmount);
+            int prevAmount = _.GameController.CurrentSession.Branches[BranchId].Amount;
+            _.GameController.CurrentSession.IncreaseBranchLevel(BranchId, Amount - prevAmount);
         }
 
         public override bool Check()
@@ -39,12 +39,12 @@ namespace Game.Task
         /// </summary>
         public override Tuple<int, Sprite> GetData()
         {
-            return Tuple.Create(Amount, @_.GameController.CurrentSession.Branches[BranchId].Entry.IconBig.Sprite);
+            return Tuple.Create(Amount, _.GameController.CurrentSession.Branches[BranchId].Entry.IconBig.Sprite);
         }
 
         public override string ToString()
         {
-            return String.Format("set {0} to {1}", @_.GameController.CurrentSession.Branches[BranchId].Entry.Name, Amount);
+            return String.Format("set {0} to {1}", _.GameController.CurrentSession.Branches[BranchId].Entry.Name, Amount);
         }
     }
 }

@@ -22,7 +22,7 @@ namespace Game.Task
 
         public override void Run()
         {
-            @_.GameController.CurrentSession.IncreaseBranchLevel(BranchId, Amount);
+            _.GameController.CurrentSession.IncreaseBranchLevel(BranchId, Amount);
         }
 
         /// <summary>
@@ -31,18 +31,18 @@ namespace Game.Task
         /// </summary>
         public override bool Check()
         {
-            int prevAmount = @_.GameController.CurrentSession.Branches[BranchId].Amount;
+            int prevAmount = _.GameController.CurrentSession.Branches[BranchId].Amount;
             return prevAmount + Amount >= 0;
         }
 
         public override Tuple<int, Sprite> GetData()
         {
-            return Tuple.Create(Amount, @_.GameController.CurrentSession.Branches[BranchId].Entry.IconBig.Sprite);
+            return Tuple.Create(Amount, _.GameController.CurrentSession.Branches[BranchId].Entry.IconBig.Sprite);
         }
 
         public override string ToString()
         {
-            return String.Format("{0} to {1}", Amount.ToSignString(), @_.GameController.CurrentSession.Branches[BranchId].Entry.Name);
+            return String.Format("{0} to {1}", Amount.ToSignString(), _.GameController.CurrentSession.Branches[BranchId].Entry.Name);
         }
     }
 }

@@ -23,14 +23,14 @@ namespace Game.Task
         public override void Run()
         {
             // Each picked id is removed from the pool, so no branch is chosen twice in one run.
-            int[] branchIds = @_.GameController.CurrentSession.Branches.Keys.ToList().ToArray();
+            int[] branchIds = _.GameController.CurrentSession.Branches.Keys.ToList().ToArray();
 
             for (int i = 0; i < TimesCount && branchIds.Length > 0; i++)
             {
                 int id = branchIds[UnityEngine.Random.Range(0, branchIds.Length)];
                 branchIds = branchIds.Where(b => b != id).ToArray();
 
-                @_.GameController.CurrentSession.IncreaseBranchLevel(id, Amount);
+                _.GameController.CurrentSession.IncreaseBranchLevel(id, Amount);
             }
         }
 

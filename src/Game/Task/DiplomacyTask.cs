@@ -29,7 +29,7 @@ namespace Game.Task
         {
             Logic.Nation nation;
 
-            if (@_.GameController.CurrentSession.Nations.TryGetValue(NationId, out nation))
+            if (_.GameController.CurrentSession.Nations.TryGetValue(NationId, out nation))
                 nation.ChangetRelation(ChangeRelationWith, NewRelation, Force);
         }
 
@@ -43,10 +43,10 @@ namespace Game.Task
             Logic.Nation nation;
 
             // An unknown nation gives a default tuple of (0, null).
-            if (!@_.GameController.CurrentSession.Nations.TryGetValue(NationId, out nation))
+            if (!_.GameController.CurrentSession.Nations.TryGetValue(NationId, out nation))
                 return new Tuple<int, Sprite>();
 
-            return Tuple.Create((int)NewRelation, @_.GameController.CurrentSession.Nations[NationId].Entry.FlagIcon.Sprite);
+            return Tuple.Create((int)NewRelation, _.GameController.CurrentSession.Nations[NationId].Entry.FlagIcon.Sprite);
         }
 
         public override string ToString()

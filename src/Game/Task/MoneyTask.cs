@@ -21,7 +21,7 @@ namespace Game.Task
 
         public override void Run()
         {
-            @_.GameController.CurrentSession.IncreaseMoney(Amount);
+            _.GameController.CurrentSession.IncreaseMoney(Amount);
         }
 
         /// <summary>
@@ -29,12 +29,12 @@ namespace Game.Task
         /// </summary>
         public override bool Check()
         {
-            return @_.GameController.CurrentSession.Money + Amount >= 0;
+            return _.GameController.CurrentSession.Money + Amount >= 0;
         }
 
         public override Tuple<int, Sprite> GetData()
         {
-            return Tuple.Create(Amount, @_.DataProvider.DataRaw.MoneyIcon);
+            return Tuple.Create(Amount, _.DataProvider.DataRaw.MoneyIcon);
         }
 
         public override string ToString()
