@@ -126,7 +126,7 @@ namespace IAP
 			if (!_.DataProvider.GlobalData.IsNotFirstGameStart)
 			{
 				_.DataProvider.GlobalData.IsNotFirstGameStart = true;
-				Extensions.PrefSave(_.DataProvider.GlobalData);
+				_.DataProvider.GlobalData.PrefSave();
 			}
 			ShowBannerUnity();
 		}

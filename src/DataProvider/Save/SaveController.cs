@@ -124,9 +124,7 @@ namespace DataProvider.Save
 
             Debug.Log($"[{nameof(SaveController)}] Load {typeof(T)} {json}");
             
-            var outData = Json.Deserialize<T>(json, SerializationOptions);
-
-            return outData;
+            return Json.Deserialize<T>(json, SerializationOptions);
         }
 
         /// <summary>

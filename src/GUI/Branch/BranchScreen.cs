@@ -13,7 +13,7 @@ namespace GUI.Branch
     /// <summary>
     /// Main game screen: one animated button per branch plus the navigation buttons.
     /// </summary>
-    [GUIComponent(0, "GUI/Game/BranchScreen")]
+    [GUIComponent((int) GUIOrder.Normal, "GUI/Game/BranchScreen")]
     public class BranchScreen : GUIComponent<BranchScreenInformer>
     {
         private const float AnimationTime = 0.075f;

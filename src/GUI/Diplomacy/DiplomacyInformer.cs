@@ -62,7 +62,7 @@ namespace GUI.Diplomacy {
 namespace GUI.Diplomacy {
   
   [GUIComponent((int) GUIOrder.High, "GUI/Game/DiplomacyScreen")]
-  public class DiplomacyScreen : GUI.Base.GUIComponent<DiplomacyInformer> {
+  public class DiplomacyScreen : GUIComponent<DiplomacyInformer> {
     //STATE
     private Nation _selectedNation;
     
@@ -73,7 +73,7 @@ namespace GUI.Diplomacy {
     private readonly System.Collections.Generic.Dictionary<int, NationContainerInformer> _nations = 
       new System.Collections.Generic.Dictionary<int, NationContainerInformer>();
     
-    public DiplomacyScreen(GUIManager guiManager, UnityEngine.GameObject view) : base(guiManager, view) {
+    public DiplomacyScreen(GUIManager guiManager, GameObject view) : base(guiManager, view) {
       InitializeNations();
       // The screen starts hidden; the building screen's diplomacy button opens it.
       SetActive(false);

@@ -66,14 +66,14 @@ namespace GUI.EndResult {
 
 namespace GUI.EndResult {
   [GUIComponent((int) GUIOrder.High, "GUI/Game/EndResultScreen")]
-  public class EndResultScreen : GUI.Base.GUIComponent<EndResultInformer> {
+  public class EndResultScreen : GUIComponent<EndResultInformer> {
     //STATE
     private Action _callback;
     
     /// <summary>
     /// The same share handler serves both share buttons; only the bonus differs, by the timestamps.
     /// </summary>
-    public EndResultScreen(GUIManager guiManager, UnityEngine.GameObject view) : base(guiManager, view) {
+    public EndResultScreen(GUIManager guiManager, GameObject view) : base(guiManager, view) {
       Informer.MainMenuButtons.ForEach(b => b.onClick.AddListener(OnMainMenuClick));
       Informer.ShareButton.onClick.AddListener(OnShareButtonClicked);
       Informer.ShareButtonWithBonus.onClick.AddListener(OnShareButtonClicked);
@@ -160,7 +160,7 @@ namespace GUI.EndResult {
         // Clones join the template's parent so they lie in the same list as the template.
         blockGameObject.transform.SetParent(listParent, false);
         blockGameObject.name = ("branch" + branch.Entry.Id);
-        blockGameObject.gameObject.SetActive(true);
+        blockGameObject.SetActive(true);
         var informer = blockGameObject.GetComponent<ResultBlockInformer>();
         informer.Icon.sprite = branch.Entry.IconBig.Sprite;
         informer.Name.text = branch.Entry.Name;
@@ -183,7 +183,7 @@ namespace GUI.EndResult {
         var blockGameObject = UnityEngine.Object.Instantiate(Informer.BuildingTemplate);
         blockGameObject.transform.SetParent(listParent, false);
         blockGameObject.name = ("building" + building.Entry.Id);
-        blockGameObject.gameObject.SetActive(true);
+        blockGameObject.SetActive(true);
         var informer = blockGameObject.GetComponent<ResultBlockInformer>();
         informer.Icon.sprite = building.Entry.Icon.Sprite;
         informer.Name.text = building.Entry.Name;

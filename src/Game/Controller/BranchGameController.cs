@@ -60,7 +60,7 @@ namespace Game.Controller
             Screen.UpdateBranches();
         }
 
-        protected override void OnActivate(System.Action callback)
+        protected override void OnActivate(Action callback)
         {
             // Locks the branch used last in the session.
             Screen.LockBranch(_.GameController.CurrentSession.LastUsedBranchId);
@@ -83,7 +83,7 @@ namespace Game.Controller
             callback.SafeInvoke();
         }
 
-        protected override void OnDeactivate(System.Action callback)
+        protected override void OnDeactivate(Action callback)
         {
             // Unsubscribed to mirror OnActivate and stop updates reaching a hidden screen.
             _.GameController.CurrentSession.OnBranchUpdated -= OnBranchUpdate;

@@ -154,7 +154,7 @@ namespace Game.Session
 
             // Groups questions by turn index, then by branch id. Several questions for the same
             // turn and branch keep their order.
-            foreach (int questionId in Extensions.ParseInterval(Scenario.QuestionIds))
+            foreach (int questionId in Scenario.QuestionIds.ParseInterval())
             {
                 Question question = new Question(_.DataProvider.QuestionEntries[questionId]);
                 int turnIndex = question.Entry.TurnIndex;
@@ -173,7 +173,7 @@ namespace Game.Session
 
             // Gives the starting regions to the player (null owner). Regions must already exist at
             // this point.
-            foreach (int i in Extensions.ParseInterval(scenario.StartingRegions))
+            foreach (int i in scenario.StartingRegions.ParseInterval())
                 Regions[i].SetOwner(null, true);
 
             GC.Collect();

@@ -8,7 +8,7 @@ namespace Game.Task
 {
     using Helpers;
     [Serializable]
-    [global::Game.Task.Base.Task(TaskType.BrachConcreteSet)]
+    [Task(TaskType.BrachConcreteSet)]
     public class BrachConcreteSetTask : BaseTask
     {
         public int BranchId;

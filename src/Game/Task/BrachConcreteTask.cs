@@ -8,7 +8,7 @@ namespace Game.Task
 {
     using Helpers;
     [Serializable]
-    [global::Game.Task.Base.Task(TaskType.BrachConcrete)]
+    [Task(TaskType.BrachConcrete)]
     public class BrachConcreteTask : BaseTask
     {
         public int BranchId;

@@ -8,7 +8,7 @@ namespace Game.Task
 {
     using Helpers;
     [Serializable]
-    [global::Game.Task.Base.Task(TaskType.BrachRandom)]
+    [Task(TaskType.BrachRandom)]
     public class BranchRandomTask : BaseTask
     {
         public int Amount;

@@ -8,7 +8,7 @@ namespace Game.Task
 {
     using Helpers;
     [Serializable]
-    [global::Game.Task.Base.Task(TaskType.Diplomacy)]
+    [Task(TaskType.Diplomacy)]
     public class DiplomacyTask : BaseTask
     {
         public int NationId;

@@ -8,7 +8,7 @@ namespace Game.Task
 {
     using Helpers;
     [Serializable]
-    [global::Game.Task.Base.Task(TaskType.Money)]
+    [Task(TaskType.Money)]
     public class MoneyTask : BaseTask
     {
         public int Amount;

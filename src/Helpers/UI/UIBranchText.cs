@@ -25,17 +25,11 @@ namespace Helpers.UI
 		private Func<int, string> _moneyFunc;
 		private Func<int, string> _branchFunc;
 
-		public string SeparatorString = @" ";
+		public string SeparatorString = " ";
 		public bool UseColor = false;
 		public bool UseSign = false;
 		public bool InvertedBranchOrder = false;
 		public bool SeparatorNewLine = false;
-
-		public UIBranchText() :
-			base()
-		{
-
-		}
 
 		/// <summary>
 		/// Returns an empty string for null or empty input, so the label is cleared rather than
@@ -120,7 +114,7 @@ namespace Helpers.UI
 			}
 
 			PreserveAspect = true;
-			this.raycastTarget = false;
+			raycastTarget = false;
 
 			// Each icon name must equal what the name helpers write into the text, e.g. branch 3
 			// is "branch_3".
@@ -168,8 +162,8 @@ namespace Helpers.UI
 
 			// Money and branch amounts use different formatters, each chosen once from UseSign and
 			// UseColor.
-			_moneyFunc = UseSign ? (UseColor ? new Func<int, string>((n) => n.ToColoredString(Extension.Extensions.ToNumericSignString)) : (Func<int, string>)Extension.Extensions.ToNumericSignString) : (UseColor ? new Func<int, string>((n) => n.ToColoredString(Extension.Extensions.ToNumericUnsignString)) : (Func<int, string>)Extension.Extensions.ToNumericUnsignString);
-			_branchFunc = UseSign ? (UseColor ? new Func<int, string>((n) => n.ToColoredString(Extension.Extensions.ToSignString)) : (Func<int, string>)Extension.Extensions.ToSignString) : (UseColor ? new Func<int, string>((n) => n.ToColoredString(Extension.Extensions.ToUnsignString)) : (Func<int, string>)Extension.Extensions.ToUnsignString);
+			_moneyFunc = UseSign ? (UseColor ? new Func<int, string>((n) => n.ToColoredString(Extensions.ToNumericSignString)) : (Func<int, string>)Extensions.ToNumericSignString) : (UseColor ? new Func<int, string>((n) => n.ToColoredString(Extensions.ToNumericUnsignString)) : (Func<int, string>)Extensions.ToNumericUnsignString);
+			_branchFunc = UseSign ? (UseColor ? new Func<int, string>((n) => n.ToColoredString(Extensions.ToSignString)) : (Func<int, string>)Extensions.ToSignString) : (UseColor ? new Func<int, string>((n) => n.ToColoredString(Extensions.ToUnsignString)) : (Func<int, string>)Extensions.ToUnsignString);
 			_isInitialized = true;
 
 			base.Awake();

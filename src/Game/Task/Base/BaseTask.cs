@@ -29,7 +29,7 @@ namespace Game.Task.Base
         /// </summary>
         public static T Create<T>(TaskType type) where T : BaseTask
         {
-            return ElementFactory.GetFactoryElement<T>(type, new object[0]);
+            return ElementFactory.GetFactoryElement<T>(type);
         }
     }
 }
