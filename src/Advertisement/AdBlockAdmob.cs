@@ -6,7 +6,7 @@ namespace Advertisement
     public class AdBlockAdmob : AdBlockBase
     {
         private readonly BannerView _bannerView;
-        private AdRequest _adRequst;
+        private AdRequest _adRequest;
 
         public AdBlockAdmob(AdModule module) : base(module)
         {
@@ -16,7 +16,7 @@ namespace Advertisement
             {
                 return;
             }
-            _adRequst = new AdRequest.Builder()
+            _adRequest = new AdRequest.Builder()
                 .AddKeyword("game")
                 .TagForChildDirectedTreatment(false)
                 .Build();
@@ -25,12 +25,12 @@ namespace Advertisement
             // controller is visible.
             _bannerView.OnAdLoaded += (sender, args) =>
             {
-                if (Module.MustShow && Module.CurentBlockType == AdModule.BlockType.Ad)
+                if (Module.MustShow && Module.CurrentBlockType == AdModule.BlockType.Ad)
                 {
                     _bannerView.Show();
                 }
             };
-            _bannerView.LoadAd(_adRequst);
+            _bannerView.LoadAd(_adRequest);
             // Kept hidden after the request until the rotation reaches an ad slot.
             _bannerView.Hide();
         }
@@ -44,7 +44,7 @@ namespace Advertisement
                 Module.Next();
                 return;
             }
-            _bannerView.LoadAd(_adRequst);
+            _bannerView.LoadAd(_adRequest);
             _bannerView.Show();
         }
 

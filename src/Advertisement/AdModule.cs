@@ -59,7 +59,7 @@ namespace Advertisement
         /// Starts as Donater, the first enum value, while _currentIndex is 0; this matches the
         /// first slot only while BlocksToShow starts with Donater.
         /// </summary>
-        public BlockType CurentBlockType { get; private set; }
+        public BlockType CurrentBlockType { get; private set; }
 
         private void Update()
         {
@@ -67,9 +67,9 @@ namespace Advertisement
             // frame.
             if (!MustShow)
             {
-                if (CurentBlockType == BlockType.Ad)
+                if (CurrentBlockType == BlockType.Ad)
                 {
-                    _blocks[CurentBlockType].Hide();
+                    _blocks[CurrentBlockType].Hide();
                 }
                 return;
             }
@@ -91,11 +91,11 @@ namespace Advertisement
 
             // The type is switched before Refresh because the ad block's Refresh can call Next
             // again to skip itself.
-            _blocks[CurentBlockType].Hide();
-            CurentBlockType = BlocksToShow[_currentIndex];
+            _blocks[CurrentBlockType].Hide();
+            CurrentBlockType = BlocksToShow[_currentIndex];
 
-            _blocks[CurentBlockType].Refresh();
-            _blocks[CurentBlockType].Show();
+            _blocks[CurrentBlockType].Refresh();
+            _blocks[CurrentBlockType].Show();
         }
 
         public void MasterShow(bool needShow)
@@ -104,11 +104,11 @@ namespace Advertisement
 
             if (MustShow)
             {
-                _blocks[CurentBlockType].Show();
+                _blocks[CurrentBlockType].Show();
             }
             else
             {
-                _blocks[CurentBlockType].Hide();
+                _blocks[CurrentBlockType].Hide();
             }
         }
 
@@ -140,16 +140,16 @@ namespace Advertisement
             CurrentControllers.Add(adBlockController);
             if (MustShow)
             {
-                _blocks[CurentBlockType].Show();
+                _blocks[CurrentBlockType].Show();
             }
         }
 
-        public void OnContollerDisable(AdBlockController adBlockController)
+        public void OnControllerDisable(AdBlockController adBlockController)
         {
             CurrentControllers.Remove(adBlockController);
             if (!MustShow)
             {
-                _blocks[CurentBlockType].Hide();
+                _blocks[CurrentBlockType].Hide();
             }
         }
     }

@@ -101,7 +101,7 @@ namespace Audio
         /// <summary>
         /// Reapplies the stored volumes, picking up changed settings caps.
         /// </summary>
-        public void UpdateVloume()
+        public void UpdateVolume()
         {
             SetMusicVolume(MusicVolume);
             SetSoundVolume(SoundVolume);

@@ -32,7 +32,7 @@ namespace Game
         private readonly Controller.BranchGameController _branchGameController;
         private readonly Controller.QuestionGameController _questionGameController;
         private readonly Controller.ResultGameController _resultGameController;
-        private readonly GameEventController _gameEventControoler;
+        private readonly GameEventController _gameEventController;
         private readonly MapController _mapController;
 
         public readonly ShopScreen ShopScreen;
@@ -56,7 +56,7 @@ namespace Game
             _mapController = new MapController(this);
             _questionGameController = new Controller.QuestionGameController(this);
             _resultGameController = new Controller.ResultGameController(this);
-            _gameEventControoler = new GameEventController(this);
+            _gameEventController = new GameEventController(this);
 
             var session = _.GameController.CurrentSession;
             session.OnMoneyUpdated += OnMoneyUpdated;
@@ -69,7 +69,7 @@ namespace Game
             _topInfoScreen.SetActive(true);
 
             // The game event controller is activated before the other screens are created.
-            _gameEventControoler.Activate(null);
+            _gameEventController.Activate(null);
 
             EndResultScreen = _.GUIManager.InitializeComponent<EndResultScreen>();
             DiplomacyScreen = _.GUIManager.InitializeComponent<DiplomacyScreen>();
@@ -250,7 +250,7 @@ namespace Game
         {
             _.GameController.HelpAdviceManager.OnHelpAdviceCountUpdate -= OnAdviceUpdated;
             _mapController.Dispose();
-            _gameEventControoler.Dispose();
+            _gameEventController.Dispose();
             _resultGameController.Dispose();
             _questionGameController.Dispose();
             _branchGameController.Dispose();

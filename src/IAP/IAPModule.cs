@@ -26,7 +26,7 @@ namespace IAP
 		public bool IsInitialized { get; set; }
 
 		private string _adUnitIdRew;
-		private AdRequest _adRequst;
+		private AdRequest _adRequest;
 		private InterstitialAd _interstitial;
 		private RewardBasedVideoAd _rewarded;
 
@@ -35,7 +35,7 @@ namespace IAP
 			var adunitId = _.AdModule.AdIntersentialUnitId;
 			_adUnitIdRew = _.AdModule.AdRewardedUnitId;
 
-			_adRequst = new AdRequest.Builder()
+			_adRequest = new AdRequest.Builder()
 				.AddKeyword("game")
 				.TagForChildDirectedTreatment(false)
 				.Build();
@@ -46,10 +46,10 @@ namespace IAP
 			// ShowBanner able to show the next.
 			_interstitial.OnAdClosed += (e, a) =>
 			{
-				_interstitial.LoadAd(_adRequst);
+				_interstitial.LoadAd(_adRequest);
 			};
 
-			_interstitial.LoadAd(_adRequst);
+			_interstitial.LoadAd(_adRequest);
 
 			_rewarded = RewardBasedVideoAd.Instance;
 			// RewardBasedVideoAd.Instance is a shared singleton, so these handlers stack if
@@ -57,7 +57,7 @@ namespace IAP
 			_rewarded.OnAdRewarded += HandleRewardBasedVideoRewarded;
 			_rewarded.OnAdClosed += HandleRewardBasedVideoClosed;
 
-			_rewarded.LoadAd(_adRequst, _adUnitIdRew);
+			_rewarded.LoadAd(_adRequest, _adUnitIdRew);
 		}
 
 		/// <summary>
@@ -67,13 +67,13 @@ namespace IAP
 		private void HandleRewardBasedVideoRewarded(object sender, Reward args)
 		{
 			_callback.SafeInvoke(true);
-			_rewarded.LoadAd(_adRequst, _adUnitIdRew);
+			_rewarded.LoadAd(_adRequest, _adUnitIdRew);
 		}
 
 		private void HandleRewardBasedVideoClosed(object sender, EventArgs args)
 		{
 			_callback.SafeInvoke(false);
-			_rewarded.LoadAd(_adRequst, _adUnitIdRew);
+			_rewarded.LoadAd(_adRequest, _adUnitIdRew);
 		}
 
 		public void Initialize()
@@ -292,7 +292,7 @@ namespace IAP
 			_interstitial.Show();
 			// Reloads right after Show so the next call has an ad; the OnAdClosed handler also
 			// reloads.
-			_interstitial.LoadAd(_adRequst);
+			_interstitial.LoadAd(_adRequest);
 		}
 
 		public void ShowBannerUnity()

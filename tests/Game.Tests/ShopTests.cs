@@ -74,7 +74,7 @@ namespace Game.Tests
             StartFreeScenario();
             var banner = Engine.Find("Banner").GetComponentInChildren<AdBlockInformer>();
             Assert.Contains(banner.Name.text, _.DataProvider.DataRaw.Donaters.Select(d => d.ToUpper()));
-            Assert.Equal(AdModule.BlockType.Donater, _.AdModule.CurentBlockType);
+            Assert.Equal(AdModule.BlockType.Donater, _.AdModule.CurrentBlockType);
             Assert.Equal(new[] { AdModule.BlockType.Ad, AdModule.BlockType.Ad, AdModule.BlockType.Donater, AdModule.BlockType.Boomstarter }, Rotate(4));
             Assert.True(Visible("BoostarterBlock"));
 
@@ -86,7 +86,7 @@ namespace Game.Tests
         private static AdModule.BlockType[] Rotate(int steps) => Enumerable.Range(0, steps).Select(i =>
         {
             Engine.Run(_.AdModule.UpdateInterval);
-            return _.AdModule.CurentBlockType;
+            return _.AdModule.CurrentBlockType;
         }).ToArray();
 
         [Fact]

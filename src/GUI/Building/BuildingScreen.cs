@@ -181,7 +181,7 @@ namespace GUI.Building {
 
     public override void OnDispose() {
       
-      //Destory template informers
+      //Destroy template informers
       foreach (var buildingPair in _buildingInformers) {
         // Rows are scene clones, so they are destroyed with the screen.
         UnityEngine.Object.Destroy(buildingPair.Value.gameObject);

@@ -117,7 +117,7 @@ namespace GUI.Diplomacy {
     /// closes the panel.
     /// </summary>
     private void CallChangeRelation(DataProvider.Entries.NationEntry.Relations newRelation) {
-      _selectedNation.ChangetRelation(-1, newRelation, false);
+      _selectedNation.ChangeRelation(-1, newRelation, false);
       UpdateNationRelations();
       Informer.NationInformer.gameObject.SetActive(false);
     }

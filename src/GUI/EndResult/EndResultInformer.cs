@@ -104,10 +104,10 @@ namespace GUI.EndResult {
         Assets.Scripts.Sharing.NativeShare.Share(shareMessage, fullpath, string.Empty, string.Empty, "image/png", true, string.Empty);
         
         int playedTimestamp = _.DataProvider.GlobalData.PlayedTimestamp;
-        int sharedTimptamp = _.DataProvider.GlobalData.LastSharingTimestamp;
+        int sharedTimestamp = _.DataProvider.GlobalData.LastSharingTimestamp;
         // The bonus is paid at most once per played timestamp; storing it blocks further bonuses
         // until PlayedTimestamp grows.
-        if (playedTimestamp > sharedTimptamp) {
+        if (playedTimestamp > sharedTimestamp) {
           GameController.HelpAdviceManager.AddAmount(Informer.ShareAdviceBonus);
           _.DataProvider.GlobalData.LastSharingTimestamp = playedTimestamp;
           OnSetActive(true);

@@ -65,14 +65,14 @@ namespace GUI.Settings
             {
                 // Volume is stored as only 0 or 1, so a toggle maps to off or full volume.
                 _.DataProvider.Settings.MusicVolume = isOn ? 1 : 0;
-                _.AudioManager.UpdateVloume();
+                _.AudioManager.UpdateVolume();
             });
 
             Informer.SoundToggle.isOn = _.DataProvider.Settings.SoundVolume > 0;
             Informer.SoundToggle.onValueChanged.AddListener((isOn) =>
             {
                 _.DataProvider.Settings.SoundVolume = isOn ? 1 : 0;
-                _.AudioManager.UpdateVloume();
+                _.AudioManager.UpdateVolume();
             });
         }
 

@@ -59,9 +59,9 @@ namespace Game.Controller
 		{
 			// Clearing here keeps the attack-step changes apart from the first step's changes.
 			_branchesDelta.Clear();
-			foreach (var branche in currentSession.Branches.Values)
+			foreach (var branch in currentSession.Branches.Values)
 			{
-				Screen.OnBranchUpdate(branche, 0);
+				Screen.OnBranchUpdate(branch, 0);
 			}
 
 			currentSession.MakeAttacks();
@@ -121,10 +121,10 @@ namespace Game.Controller
 			_nextCallback = nextCallback;
 
 			var currentSession = _.GameController.CurrentSession;
-			foreach (var branche in currentSession.Branches.Values)
+			foreach (var branch in currentSession.Branches.Values)
 			{
 				// Every branch display starts at 0 before the appear animation.
-				Screen.OnBranchUpdate(branche, 0);
+				Screen.OnBranchUpdate(branch, 0);
 			}
 
 			_.CoroutineManager.StartCoroutine(Screen.PlayBranchAppearAnimation(() => FirstStep(questionTasks, currentSession)));

@@ -129,8 +129,8 @@ namespace Game.Logic
                     "Да", () =>
                     {
                         // Accepting forces the change, skipping the TradeCondition or
-                        // PeaceCondition check in ChangetRelation.
-                        ChangetRelation(-1, newRelation, true);
+                        // PeaceCondition check in ChangeRelation.
+                        ChangeRelation(-1, newRelation, true);
                         
                         callback.SafeInvoke();
                     },
@@ -193,7 +193,7 @@ namespace Game.Logic
                 // Army is reduced only inside the registration callback. Later targets in this
                 // loop are compared against the amount before that deduction.
                 if (needArmy > Army) continue;
-                _.GameController.CurrentSession.RegisterAtttack(region, this, needArmy, () =>
+                _.GameController.CurrentSession.RegisterAttack(region, this, needArmy, () =>
                 {
                     Army -= needArmy;
                 });
@@ -208,7 +208,7 @@ namespace Game.Logic
             return Relations.TryGetValue(otherId, out relation) ? relation : NationEntry.Relations.Neutral;
         }
 
-        public void ChangetRelation(int otherId, NationEntry.Relations relation, bool force = false)
+        public void ChangeRelation(int otherId, NationEntry.Relations relation, bool force = false)
         {
             Debug.Log($"[Nation] ChangeRelation :: {otherId} to {relation} ({force})");
             

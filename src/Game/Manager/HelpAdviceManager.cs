@@ -78,7 +78,7 @@ namespace Game.Manager
 
         public bool HaveHelpAdvice(int count) { return HelpAdviceCount >= count; }
 
-        public void TryAccureHelpAdvice() { _.GameController.ScenarioController.ShopSetActive(true, false); }
+        public void TryAcquireHelpAdvice() { _.GameController.ScenarioController.ShopSetActive(true, false); }
 
         public bool TryUseHelpAdvice() { return TryUseHelpAdvice(1); }
 
@@ -89,7 +89,7 @@ namespace Game.Manager
         {
             if (HaveHelpAdvice(count) == false)
             {
-                TryAccureHelpAdvice();
+                TryAcquireHelpAdvice();
                 return false;
             }
 

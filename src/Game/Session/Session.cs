@@ -40,7 +40,7 @@ namespace Game.Session
         /// <summary>
         /// Each entry is (attacking nation, target region, army). A null nation means the player.
         /// Only player attacks wait here, because nation attacks resolve immediately in
-        /// RegisterAtttack.
+        /// RegisterAttack.
         /// </summary>
         [IgnoreDataMember]
         public readonly List<Tuple<Nation, RegionController, int>> DelayedAttacks = new List<Tuple<Nation, RegionController, int>>();
@@ -213,7 +213,7 @@ namespace Game.Session
         /// <summary>
         /// Brings every branch to 10 by adding the difference. Example: 7 gets +3 and 12 gets -2.
         /// </summary>
-        public void ResetBrachLevels(int amount)
+        public void ResetBranchLevels(int amount)
         {
             foreach (Branch branch in Branches.Values)
             {
@@ -300,7 +300,7 @@ namespace Game.Session
         /// army of 0 or less cancels it. A nation attack resolves at once. positiveCallback is
         /// called on every path.
         /// </summary>
-        public void RegisterAtttack(RegionController target, Nation nation, int army, Action positiveCallback)
+        public void RegisterAttack(RegionController target, Nation nation, int army, Action positiveCallback)
         {
             if (nation == null)
             {

@@ -30,7 +30,7 @@ namespace Game.Task
             Logic.Nation nation;
 
             if (_.GameController.CurrentSession.Nations.TryGetValue(NationId, out nation))
-                nation.ChangetRelation(ChangeRelationWith, NewRelation, Force);
+                nation.ChangeRelation(ChangeRelationWith, NewRelation, Force);
         }
 
         public override bool Check()

@@ -15,7 +15,7 @@ namespace Game.Controller.GameEvent
 		/// Keyed by branch Amount. Only key 0 exists, so only branches at 0 (or below, clamped by
 		/// Mathf.Max) can roll, with a 0.5 chance.
 		/// </summary>
-		private readonly Dictionary<int, float> _conspiracyChanses = new Dictionary<int, float>
+		private readonly Dictionary<int, float> _conspiracyChances = new Dictionary<int, float>
 		{
 			{0, 0.5f}
 		};
@@ -89,7 +89,7 @@ namespace Game.Controller.GameEvent
 					continue;
 
 				float choose;
-				if (!_conspiracyChanses.TryGetValue(Mathf.Max(0, branch.Amount), out choose))
+				if (!_conspiracyChances.TryGetValue(Mathf.Max(0, branch.Amount), out choose))
 					continue;
 
 				var rate = UnityEngine.Random.value;

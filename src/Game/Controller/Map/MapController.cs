@@ -77,7 +77,7 @@ namespace Game.Controller.Map
 			{
 				Screen.ShowWarDeclarationPopup(_selectedRegion.Owner.Entry.Name, () =>
 				{
-					_selectedRegion.Owner.ChangetRelation(-1, NationEntry.Relations.Enemy);
+					_selectedRegion.Owner.ChangeRelation(-1, NationEntry.Relations.Enemy);
 					AttackRegion();
 				});
 				return;
@@ -105,7 +105,7 @@ namespace Game.Controller.Map
 				if (resultCount <= 0 && delayedAttack == null)
 					return;
 
-				currentSession.RegisterAtttack(_selectedRegion, null, resultCount, () =>
+				currentSession.RegisterAttack(_selectedRegion, null, resultCount, () =>
 				{
 					// Passes initialCount - resultCount. Raising an earlier 5 to 8 passes -3, and
 					// lowering it to 2 passes 3.

@@ -29,11 +29,11 @@ namespace Game.Controller.Map
 		/// </summary>
 		public RegionController() { }
 
-		public RegionController(MapRegionEntry entry, EditorHelper.PairIntInt[] fortTaskPriceByLevel, int[] fortDefenceByLevel, Color plyerColor)
+		public RegionController(MapRegionEntry entry, EditorHelper.PairIntInt[] fortTaskPriceByLevel, int[] fortDefenceByLevel, Color playerColor)
 		{
 			Entry = entry;
 			_fortDefenceByLevel = fortDefenceByLevel;
-			_playerColor = plyerColor;
+			_playerColor = playerColor;
 
 			FortLevel = Entry.DefaultFortLevel;
 			IsCapital = Entry.IsCapital;

@@ -23,7 +23,7 @@ namespace Assets.Scripts.GUI.LoseRollback
         /// </summary>
         public int AdviceNeedCount = 3;
         /// <summary>
-        /// Passed to ResetBrachLevels when advices are spent.
+        /// Passed to ResetBranchLevels when advices are spent.
         /// </summary>
         public int BrachesResetCount = 10;
 

@@ -55,7 +55,7 @@ namespace Assets.Scripts.GUI.LoseRollback
             // Branch levels are reset only after the advices were spent.
             if (_.GameController.HelpAdviceManager.TryUseHelpAdvice(Informer.AdviceNeedCount))
             {
-                _.GameController.CurrentSession.ResetBrachLevels(Informer.BrachesResetCount);
+                _.GameController.CurrentSession.ResetBranchLevels(Informer.BrachesResetCount);
                 SetActive(false);
                 _callback.SafeInvoke(true);
             }
