@@ -14,8 +14,8 @@ namespace GUI.AdBlock
         {
             // The banner is created in Awake, so _informer is set before OnEnable or any public
             // call.
-            var gameObject = "GUI/Other/ad_banner".LoadAndInstantiate(transform);
-            _informer = gameObject.GetComponent<AdBlockInformer>();
+            var banner = "GUI/Other/ad_banner".LoadAndInstantiate(transform);
+            _informer = banner.GetComponent<AdBlockInformer>();
             // The block is optional in the prefab, so every use checks it for null.
             if (_informer.BoostarterBlock != null)
             {
@@ -36,7 +36,7 @@ namespace GUI.AdBlock
         {
             if (_.AdModule != null)
             {
-                _.AdModule.OnContollerDisable(this);
+                _.AdModule.OnControllerDisable(this);
             }
         }
 

@@ -48,12 +48,12 @@ namespace GUI.Branch
             {
                 // The template stays in place; copies go under its parent so they share its
                 // layout.
-                var newBrancInformer = UnityEngine.Object.Instantiate(Informer.BranchInformerTemplate);
-                newBrancInformer.transform.SetParent(branchInformerTransform, false);
-                newBrancInformer.name = "branch" + branch.Entry.Id;
-                newBrancInformer.SetActive(true);
+                var branchObject = UnityEngine.Object.Instantiate(Informer.BranchInformerTemplate);
+                branchObject.transform.SetParent(branchInformerTransform, false);
+                branchObject.name = "branch" + branch.Entry.Id;
+                branchObject.SetActive(true);
 
-                var informer = newBrancInformer.GetComponent<BranchInformer>();
+                var informer = branchObject.GetComponent<BranchInformer>();
 
                 informer.Icon.sprite = branch.Entry.Icon.Sprite;
                 informer.Icon.SetNativeSize();
@@ -181,21 +181,21 @@ namespace GUI.Branch
         /// </summary>
         public void UpdateBranches()
         {
-            foreach (var informer in _.GameController.CurrentSession.Branches)
+            foreach (var branchPair in _.GameController.CurrentSession.Branches)
             {
-                var branchInformer = _branchInformers[informer.Key];
+                var branchInformer = _branchInformers[branchPair.Key];
 
                 // A branch in prison cannot be clicked and shows the prison mark.
-                bool isActive = informer.Value.PrisonTurns > 0;
-                branchInformer.PrisonContainer.SetActive(isActive);
-                branchInformer.Button.interactable = !isActive;
+                bool isInPrison = branchPair.Value.PrisonTurns > 0;
+                branchInformer.PrisonContainer.SetActive(isInPrison);
+                branchInformer.Button.interactable = !isInPrison;
 
-                isActive = informer.Key == _lastUsedBranch;
+                bool isLastUsed = branchPair.Key == _lastUsedBranch;
                 // The last used branch is locked as well, on top of any prison lock.
-                branchInformer.Button.interactable = branchInformer.Button.interactable && !isActive;
-                branchInformer.LockContsiner.SetActive(isActive);
+                branchInformer.Button.interactable = branchInformer.Button.interactable && !isLastUsed;
+                branchInformer.LockContsiner.SetActive(isLastUsed);
 
-                var amount = informer.Value.Amount;
+                var amount = branchPair.Value.Amount;
 
                 branchInformer.Count.text = amount.ToString();
 

@@ -14,15 +14,15 @@ namespace GUI.Loading
         /// <summary>
         /// Never assigned, so it stays 0 and the overlay starts fully transparent.
         /// </summary>
-        private readonly float _alpha0;
-        private readonly float _alpha1 = 1f;
-        private const float Time = .25f;
+        private readonly float _transparentAlpha;
+        private readonly float _opaqueAlpha = 1f;
+        private const float FadeTime = .25f;
        
         public LoadingScreen(GUIManager guiManager, GameObject view) : base(guiManager, view)
         {
             // The overlay starts hidden and transparent, with the loader off.
             IsLoading = false;
-            Informer.Fader.alpha = _alpha0;
+            Informer.Fader.alpha = _transparentAlpha;
             Informer.Loader.SetActive(false);
             SetActive(false);
         }
@@ -52,8 +52,8 @@ namespace GUI.Loading
             IsLoading = true;
             SetActive(true);
             Informer.Loader.SetActive(false);
-            Informer.Fader.alpha = _alpha0;
-            Informer.Fader.DOFade(_alpha1, Time).OnComplete(
+            Informer.Fader.alpha = _transparentAlpha;
+            Informer.Fader.DOFade(_opaqueAlpha, FadeTime).OnComplete(
                 () => 
                 {
                     callback.SafeInvoke();
@@ -74,8 +74,8 @@ namespace GUI.Loading
             IsLoading = false;
             Informer.Loader.SetActive(false);
             // Starts the fade from fully opaque even if the fade-in has not finished.
-            Informer.Fader.alpha = _alpha1;
-            Informer.Fader.DOFade(_alpha0, Time).OnComplete(
+            Informer.Fader.alpha = _opaqueAlpha;
+            Informer.Fader.DOFade(_transparentAlpha, FadeTime).OnComplete(
                 () =>
                 {
                     SetActive(false);

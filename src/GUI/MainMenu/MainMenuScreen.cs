@@ -44,10 +44,10 @@ namespace GUI.MainMenu
         /// Progress is a fraction: 1 or more counts as finished. It swaps the loading block for the
         /// start button.
         /// </summary>
-        public void SetProgress(float percentage)
+        public void SetProgress(float progress)
         {
-            Informer.ProgressBar.value = percentage;
-            if (percentage >= 1)
+            Informer.ProgressBar.value = progress;
+            if (progress >= 1)
             {
                 Informer.LoadingContainer.SetActive(false);
                 Informer.StartGameButton.gameObject.SetActive(true);

@@ -19,7 +19,7 @@ namespace GUI.Tutorial
         {
             Informer.NextButtons.ForEach(b => b.onClick.AddListener(OnNextClick));
             Informer.PrevButton.onClick.AddListener(OnPrevClick);
-            Informer.SkipButton.onClick.AddListener(LastPage);
+            Informer.SkipButton.onClick.AddListener(FinishTutorial);
             // Page count is fixed at construction; Pages must not be empty or ShowPage throws.
             _count = Informer.Pages.Length;
 
@@ -33,7 +33,7 @@ namespace GUI.Tutorial
             // Passing the last page finishes the tutorial like Skip does.
             if (_index >= _count)
             {
-                LastPage();
+                FinishTutorial();
                 return;
             }
 
@@ -58,7 +58,7 @@ namespace GUI.Tutorial
         /// Shared by Skip and finish: rewinds to page 0 for the next opening and records that the
         /// tutorial was shown.
         /// </summary>
-        private void LastPage()
+        private void FinishTutorial()
         {
             _index = 0;
             ShowPage();
