@@ -20,28 +20,28 @@ namespace Game.Condition
         public EqualityOperand Operand;
 
         /// <summary>
-        /// Comparison is p0 against p1, e.g. GreaterThan with 5 and 3 is true.
+        /// Comparison is current against threshold, e.g. GreaterThan with 5 and 3 is true.
         /// </summary>
-        protected bool Check<T>(T p0, T p1)
+        protected bool Check<T>(T current, T threshold)
         {
-            int value = System.Collections.Generic.Comparer<T>.Default.Compare(p0, p1);
+            int comparison = System.Collections.Generic.Comparer<T>.Default.Compare(current, threshold);
 
             switch (Operand)
             {
                 case EqualityOperand.GreaterEqualThan:
-                    return value >= 0;
+                    return comparison >= 0;
                 
                 case EqualityOperand.LessEqualThan:
-                    return value <= 0;
+                    return comparison <= 0;
                 
                 case EqualityOperand.GreaterThan:
-                    return value > 0;
+                    return comparison > 0;
                 
                 case EqualityOperand.LessThan:
-                    return value < 0;
+                    return comparison < 0;
 
                 case EqualityOperand.Equal:
-                    return value == 0;
+                    return comparison == 0;
             }
 
             // Reached only for an Operand outside the enum.

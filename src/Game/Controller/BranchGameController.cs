@@ -55,7 +55,7 @@ namespace Game.Controller
 
         
 
-        private void OnBranchUpdate(Branch branch, int i)
+        private void OnBranchUpdate(Branch branch, int amount)
         {
             Screen.UpdateBranches();
         }

@@ -65,29 +65,29 @@ namespace Game.Controller
 			}
 
 			currentSession.MakeAttacks();
-			var parameters = new Dictionary<string, List<Helpers.Tuple<UnityEngine.Sprite, string, bool>>>();
+			var attacksByAttacker = new Dictionary<string, List<Helpers.Tuple<UnityEngine.Sprite, string, bool>>>();
 			foreach (var completedAttack in currentSession.CompletedAttacks)
 			{
 				// A null attacker is grouped under our nation name, and a null Item2 uses the
 				// scenario flag.
 				var key = completedAttack.Item1 == null ? _.GameController.CurrentSession.Scenario.OurNationName : completedAttack.Item1.Entry.Name;
-				if (!parameters.ContainsKey(key))
+				if (!attacksByAttacker.ContainsKey(key))
 				{
-					parameters.Add(key, new List<Helpers.Tuple<UnityEngine.Sprite, string, bool>>());
+					attacksByAttacker.Add(key, new List<Helpers.Tuple<UnityEngine.Sprite, string, bool>>());
 				}
 
 				var sprite = completedAttack.Item2 == null ? _.GameController.CurrentSession.Scenario.FlagIcon.Sprite : completedAttack.Item2.Entry.FlagIcon.Sprite;
-				parameters[key].Add(new Helpers.Tuple<UnityEngine.Sprite, string, bool>(sprite, completedAttack.Item3.Entry.Name, completedAttack.Item4));
+				attacksByAttacker[key].Add(new Helpers.Tuple<UnityEngine.Sprite, string, bool>(sprite, completedAttack.Item3.Entry.Name, completedAttack.Item4));
 			}
 
 			// With no completed attacks, ThirdStep is skipped and the turn continues at once.
-			if (parameters.Count <= 0)
+			if (attacksByAttacker.Count <= 0)
 			{
 				_nextCallback();
 				return;
 			}
 
-			Screen.ShowAttacks(parameters);
+			Screen.ShowAttacks(attacksByAttacker);
 			Screen.OnNext = ThirdStep;
 		}
 

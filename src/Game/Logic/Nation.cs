@@ -98,7 +98,7 @@ namespace Game.Logic
             
             var currentRelation = Relations[-1];
             
-            var messageKey = string.Empty;
+            var messageFormat = string.Empty;
             var showMessage = false;
             var newRelation = NationEntry.Relations.Neutral;
             
@@ -107,7 +107,7 @@ namespace Game.Logic
                 case NationEntry.Relations.Neutral:
                     if (Entry.WillMakeTradeCondition.SafeCheck())
                     {
-                        messageKey = "{0} предлагает торговое соглашение. Принять?";
+                        messageFormat = "{0} предлагает торговое соглашение. Принять?";
                         newRelation = NationEntry.Relations.Friendly;
                         showMessage = true;
                     }
@@ -115,7 +115,7 @@ namespace Game.Logic
                 case NationEntry.Relations.Enemy:
                     if (Entry.WillMakePeaceCondition.SafeCheck())
                     {
-                        messageKey = "{0} желает заключить мир. Согласны?";
+                        messageFormat = "{0} желает заключить мир. Согласны?";
                         newRelation = NationEntry.Relations.Neutral;
                         showMessage = true;
                     }
@@ -125,7 +125,7 @@ namespace Game.Logic
             if (showMessage)
             {
                 _.GUIManager.MessageBoxPanel.Show(
-                    string.Format(messageKey, Entry.Name),
+                    string.Format(messageFormat, Entry.Name),
                     "Да", () =>
                     {
                         // Accepting forces the change, skipping the TradeCondition or
@@ -148,9 +148,9 @@ namespace Game.Logic
             }
         }
 
-        private bool CanPlanAttack(int rId, out RegionController region)
+        private bool CanPlanAttack(int regionId, out RegionController region)
         {
-            if (!_.GameController.CurrentSession.Regions.TryGetValue(rId, out region))
+            if (!_.GameController.CurrentSession.Regions.TryGetValue(regionId, out region))
                 return false;
             
             var owner = region.Owner;
@@ -164,7 +164,7 @@ namespace Game.Logic
         private void TryDoAttack()
         {
             // Neighbouring regions reached from several owned regions are kept once.
-            var unique = new List<RegionController>();
+            var targets = new List<RegionController>();
             
             for (var i = 0; i < CurrentRegions.Count; i++)
             {
@@ -173,21 +173,21 @@ namespace Game.Logic
                 for (var j = 0; j < region.Informer.Links.Length; j++)
                 {
                     var id = region.Informer.Links[j];
-                    RegionController rc;
-                    if (CanPlanAttack(id, out rc) && !unique.Contains(rc))
+                    RegionController target;
+                    if (CanPlanAttack(id, out target) && !targets.Contains(target))
                     {
-                        unique.Add(rc);
+                        targets.Add(target);
                     }
                 }
             }
             
             // Order follows RegionController's own comparison and sets which targets get army
             // first.
-            unique.Sort();
+            targets.Sort();
             
-            for (var i = 0; i < unique.Count; i++)
+            for (var i = 0; i < targets.Count; i++)
             {
-                var region = unique[i];
+                var region = targets[i];
                 // Rounded up. A calculated 4.2 needs 5.
                 var needArmy = (int) Mathf.Ceil(_.GameController.CurrentSession.CalculateArmyNeeded(region.TotalDefence, DelayedPercentage));
                 // Army is reduced only inside the registration callback. Later targets in this

@@ -169,9 +169,9 @@ namespace Game.Manager
             if (CheckWinCondition(session) || loseType != LoseType.None)
             {
                 var entry         = session.Scenario;
-                var result = session.Regions.Values.Where(r => r.Owner == null).ToArray();
-                var capturedRegions = CalculateCapturedRegions(session, result);
-                var fortLevels = CalculateFortLevels(result);
+                var ownRegions = session.Regions.Values.Where(r => r.Owner == null).ToArray();
+                var capturedRegions = CalculateCapturedRegions(session, ownRegions);
+                var fortLevels = CalculateFortLevels(ownRegions);
                 var playerScore = CalculatePlayerScore(session, capturedRegions, fortLevels);
                 var targetScore = CalculateTargetScore(session);
                 if (loseType != LoseType.None)
@@ -179,9 +179,9 @@ namespace Game.Manager
                     // If the player accepts the rollback, the conditions are checked again against
                     // the restored session. If they decline, the save is deleted and the loss is
                     // final.
-                    _controller.ScenarioController.LoseRollbackScreen.ShowRollbackOption(loseType, brokenBranch, delegate(bool r)
+                    _controller.ScenarioController.LoseRollbackScreen.ShowRollbackOption(loseType, brokenBranch, delegate(bool recovered)
                     {
-                        if (r)
+                        if (recovered)
                         {
                             CheckConditions(session);
                             return;

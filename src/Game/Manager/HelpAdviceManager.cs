@@ -48,9 +48,9 @@ namespace Game.Manager
         /// <summary>
         /// Filters out tasks with a negative Amount, keeping only outcomes that are not losses.
         /// </summary>
-        private bool Predicate(DataProvider.Entries.TaskEntry te)
+        private bool HasNoNegativeAmount(DataProvider.Entries.TaskEntry taskEntry)
         {
-            var task = te.Data;
+            var task = taskEntry.Data;
             if (task is BrachConcreteTask && ((BrachConcreteTask) task).Amount < 0)
             {
                 return false;
@@ -69,9 +69,9 @@ namespace Game.Manager
             return true;
         }
 
-        public ReadOnlyCollection<DataProvider.Entries.TaskEntry> GetChangedTasks(ReadOnlyCollection<DataProvider.Entries.TaskEntry> target)
+        public ReadOnlyCollection<DataProvider.Entries.TaskEntry> GetChangedTasks(ReadOnlyCollection<DataProvider.Entries.TaskEntry> tasks)
         {
-            return new ReadOnlyCollection<DataProvider.Entries.TaskEntry>(target.Where(Predicate).ToList());
+            return new ReadOnlyCollection<DataProvider.Entries.TaskEntry>(tasks.Where(HasNoNegativeAmount).ToList());
         }
 
         public bool HaveHelpAdvice() { return HaveHelpAdvice(1); }

@@ -87,17 +87,17 @@ namespace Game.Session
             OnAttackToRegionChanged.SafeInvoke();
         }
 
-        private void CompleteAttack(Tuple<Nation, RegionController, int> tuple)
+        private void CompleteAttack(Tuple<Nation, RegionController, int> attack)
         {
-            Nation nation = tuple.Item1;
-            RegionController target = tuple.Item2;
+            Nation nation = attack.Item1;
+            RegionController target = attack.Item2;
             // A null nation is the player, who keeps the bonus on the session instead of on a
             // Nation.
             float percentage = nation != null ? nation.DelayedPercentage : DelayedPercentage;
-            float winRate = CalculateWinRate(tuple.Item3, target.TotalDefence, percentage);
+            float winRate = CalculateWinRate(attack.Item3, target.TotalDefence, percentage);
             // The owner is captured before TryAttack, so the record keeps the previous owner even
             // when the region changes hands.
-            Tuple<Nation, Nation, RegionController, bool> attackCheck = new Tuple<Nation, Nation, RegionController, bool>(nation, target.Owner, target, false);
+            Tuple<Nation, Nation, RegionController, bool> attackRecord = new Tuple<Nation, Nation, RegionController, bool>(nation, target.Owner, target, false);
 
             bool regionCaptured = target.TryAttack(nation, winRate);
 
@@ -120,12 +120,12 @@ namespace Game.Session
                     DelayedPercentage += delayedAttackPercentage;
             }
 
-            attackCheck.Item4 = regionCaptured;
-            CompletedAttacks.Add(attackCheck);
+            attackRecord.Item4 = regionCaptured;
+            CompletedAttacks.Add(attackRecord);
 
             // Only player attacks are reported to analytics.
             if (nation == null)
-                _.AnalyticsController.PlayerAttackedRegion(target, tuple.Item3, regionCaptured);
+                _.AnalyticsController.PlayerAttackedRegion(target, attack.Item3, regionCaptured);
         }
 
         /// <summary>
@@ -173,8 +173,8 @@ namespace Game.Session
 
             // Gives the starting regions to the player (null owner). Regions must already exist at
             // this point.
-            foreach (int i in scenario.StartingRegions.ParseInterval())
-                Regions[i].SetOwner(null, true);
+            foreach (int regionId in scenario.StartingRegions.ParseInterval())
+                Regions[regionId].SetOwner(null, true);
 
             GC.Collect();
         }
@@ -297,10 +297,10 @@ namespace Game.Session
 
         /// <summary>
         /// A new player attack on a region that already has a pending one replaces its army, and an
-        /// army of 0 or less cancels it. A nation attack resolves at once. positiveCallback is
+        /// army of 0 or less cancels it. A nation attack resolves at once. The callback is
         /// called on every path.
         /// </summary>
-        public void RegisterAttack(RegionController target, Nation nation, int army, Action positiveCallback)
+        public void RegisterAttack(RegionController target, Nation nation, int army, Action callback)
         {
             if (nation == null)
             {
@@ -316,21 +316,21 @@ namespace Game.Session
                         OnAttackToRegionChanged.SafeInvoke();
                     }
 
-                    positiveCallback();
+                    callback();
                     return;
                 }
             }
             else
             {
                 CompleteAttack(Tuple.Create(nation, target, army));
-                positiveCallback();
+                callback();
                 OnAttackToRegionChanged.SafeInvoke();
 
                 return;
             }
 
             DelayedAttacks.Add(Tuple.Create(nation, target, army));
-            positiveCallback();
+            callback();
             OnAttackToRegionChanged.SafeInvoke();
         }
 
@@ -354,18 +354,18 @@ namespace Game.Session
         /// <summary>
         /// Copies only the counters, then drops any nation that is missing from the saved session.
         /// </summary>
-        public void Load(Session target)
+        public void Load(Session saved)
         {
-            Money = target.Money;
-            Turn = target.Turn;
-            DelayedPercentage = target.DelayedPercentage;
-            AdviceUsedTimes = target.AdviceUsedTimes;
-            LastUsedBranchId = target.LastUsedBranchId;
-            SessionHelpAdvice = target.SessionHelpAdvice;
+            Money = saved.Money;
+            Turn = saved.Turn;
+            DelayedPercentage = saved.DelayedPercentage;
+            AdviceUsedTimes = saved.AdviceUsedTimes;
+            LastUsedBranchId = saved.LastUsedBranchId;
+            SessionHelpAdvice = saved.SessionHelpAdvice;
 
             // Filtered into an array first, because removing keys while the dictionary is being
             // enumerated would throw.
-            KeyValuePair<int, Nation>[] nations = Nations.Where(p => !target.Nations.ContainsKey(p.Key)).ToArray();
+            KeyValuePair<int, Nation>[] nations = Nations.Where(p => !saved.Nations.ContainsKey(p.Key)).ToArray();
 
             foreach (KeyValuePair<int, Nation> nation in nations)
             {

@@ -51,9 +51,9 @@ namespace Game.Controller.GameEvent
 		/// </summary>
 		private Action<Action> OnEventTurnEnd(Logic.GameEvent @event)
 		{
-			return (a) =>
+			return (next) =>
 			{
-				@event.CompleteTurn(() => { ShowEvent(@event, a); });
+				@event.CompleteTurn(() => { ShowEvent(@event, next); });
 			};
 		}
 

@@ -88,13 +88,13 @@ namespace Game.Controller.GameEvent
 				if (!branch.IsActive || branch.Amount > 3)
 					continue;
 
-				float choose;
-				if (!_conspiracyChances.TryGetValue(Mathf.Max(0, branch.Amount), out choose))
+				float chance;
+				if (!_conspiracyChances.TryGetValue(Mathf.Max(0, branch.Amount), out chance))
 					continue;
 
-				var rate = UnityEngine.Random.value;
+				var roll = UnityEngine.Random.value;
 				// Random.value lies in 0..1, so with 0.5 about half of the eligible rolls trigger.
-				if (rate < choose)
+				if (roll < chance)
 				{
 					// Returns without calling callback. One of the button handlers calls it after
 					// the choice is made.

@@ -55,17 +55,17 @@ namespace Game.Controller.Map
 			if (_selectedRegion == null)
 				return;
 
-			var isLinked = true;
+			var isNotLinked = true;
 			foreach (var link in _selectedRegion.Informer.Links)
 			{
 				if (_.GameController.CurrentSession.Regions[link].Owner != null)
 					continue;
 
-				isLinked = false;
+				isNotLinked = false;
 				break;
 			}
 
-			if (isLinked)
+			if (isNotLinked)
 			{
 				_.GUIManager.MessageBoxPanel.Show("Регион не граничит с нами! Мы не можем атаковать", "Захватим потом", null);
 				return;
@@ -138,14 +138,14 @@ namespace Game.Controller.Map
 		/// Only a different previous region is deselected. Passing null clears the selection, and
 		/// the info panel is still updated with null.
 		/// </summary>
-		public void SelectRegion(RegionController select)
+		public void SelectRegion(RegionController region)
 		{
-			if (_selectedRegion != null && _selectedRegion != select)
+			if (_selectedRegion != null && _selectedRegion != region)
 			{
 				_selectedRegion.SetSelect(false);
 			}
 
-			_selectedRegion = select;
+			_selectedRegion = region;
 
 			if (_selectedRegion != null)
 			{

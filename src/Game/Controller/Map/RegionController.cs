@@ -125,9 +125,9 @@ namespace Game.Controller.Map
 
 			// The int overload gives 0..99, so winRate is a percentage. A winRate of 30 wins on
 			// 0..29, which is 30% of rolls.
-			var rate = UnityEngine.Random.Range(0, 100);
+			var roll = UnityEngine.Random.Range(0, 100);
 
-			if (rate < winRate)
+			if (roll < winRate)
 			{
 				// Capture tasks run when a null attacker wins. Lose tasks run when a region with a
 				// null owner is taken.
@@ -140,19 +140,19 @@ namespace Game.Controller.Map
 					LoseTasks.RunTasks();
 				}
 
-				var ownerTemp = Owner;
+				var previousOwner = Owner;
 				// A captured region loses its fort entirely.
 				FortLevel = -1;
 				SetOwner(attacker, false);
 
 				if (IsCapital)
 				{
-					if (ownerTemp != null)
+					if (previousOwner != null)
 					{
 						// Taking a capital transfers all of the old owner's regions. ToList takes
 						// a snapshot first, because SetOwner removes each region from its old
 						// owner.
-						foreach (var currentRegion in ownerTemp.CurrentRegions.ToList())
+						foreach (var currentRegion in previousOwner.CurrentRegions.ToList())
 						{
 							currentRegion.SetOwner(attacker, false);
 						}
