@@ -4,9 +4,11 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text;
+using DG.Tweening;
 using UnityEngine.UI;
 
 namespace UnityEngine
@@ -40,11 +42,11 @@ namespace UnityEngine
             Roots.Clear();
             _coroutines.Clear();
             AnimatorEvents.Clear();
-            DG.Tweening.DOTween.Clear();
+            DOTween.Clear();
             Resources.Cache.Clear();
             Time._time = 0;
             Time.frameCount = 0;
-            Application._persistentDataPath = System.IO.Path.GetFullPath(persistentDataPath);
+            Application._persistentDataPath = Path.GetFullPath(persistentDataPath);
             PlayerPrefs.Load();
         }
 
@@ -70,7 +72,7 @@ namespace UnityEngine
                 }
             }
             RunCoroutines(false);
-            DG.Tweening.DOTween.Update(Time.deltaTime);
+            DOTween.Update(Time.deltaTime);
             foreach (var (animator, method) in events)
             {
                 if (animator && animator.gameObject.activeInHierarchy)

@@ -69,7 +69,7 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Builds a prefab or asset from its JSON description (design.md section 3).</summary>
+    /// <summary>Builds a prefab or asset from its JSON description.</summary>
     internal sealed class PrefabBuilder
     {
         private static readonly object Skip = new object();

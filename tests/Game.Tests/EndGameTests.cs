@@ -1,7 +1,10 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using DataProvider.Game;
 using DataProvider.Save;
 using UnityEngine;
+using UnityEngine.Analytics;
 using UnityEngine.UI;
 using Xunit;
 
@@ -11,7 +14,7 @@ namespace Game.Tests
     {
         private static string TextOf(string path) => Engine.Find(path).GetComponent<Text>().text;
 
-        private static DataProvider.Game.GlobalData Global => _.DataProvider.GlobalData;
+        private static GlobalData Global => _.DataProvider.GlobalData;
 
         private static void CheckConditions()
         {
@@ -78,7 +81,7 @@ namespace Game.Tests
             Assert.True(Visible("MoneyBlock/BuyMoney"));
             Assert.False(Visible("UseAdvice"));
 
-            UnityEngine.Analytics.Analytics.SentEvents.Clear();
+            Analytics.SentEvents.Clear();
             Click("JustLoseButton");
             Assert.Contains("Казна пуста. Войско разбежалось, бояре свергли вас с престола.", Screen);
             Assert.Equal("Казна пуста", TextOf("LoseShortText"));
@@ -88,7 +91,7 @@ namespace Game.Tests
             Assert.False(Visible("LoadGameButton"));
 
             // The next start of the game is no longer the first.
-            UnityEngine.Analytics.Analytics.SentEvents.Clear();
+            Analytics.SentEvents.Clear();
             Click("StartGameButton");
             Click("scenario1/Button");
             Play((1, true), (2, true));
@@ -96,8 +99,8 @@ namespace Game.Tests
             Assert.Equal(false, LoseEvent()["firstGame"]);
         }
 
-        private static System.Collections.Generic.IDictionary<string, object> LoseEvent() =>
-            UnityEngine.Analytics.Analytics.SentEvents.Single(e => e.Key == "session_lose").Value;
+        private static IDictionary<string, object> LoseEvent() =>
+            Analytics.SentEvents.Single(e => e.Key == "session_lose").Value;
 
         [Theory]
         [InlineData(2, "Земли потеряны")]

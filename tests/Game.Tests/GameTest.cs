@@ -65,7 +65,7 @@ namespace Game.Tests
 
         protected static string Screen => Engine.Dump();
 
-        protected static global::Game.Session.Session Session => _.GameController.CurrentSession;
+        protected static Game.Session.Session Session => _.GameController.CurrentSession;
 
         public void Dispose()
         {

@@ -105,7 +105,7 @@ namespace Game.Tests
         [Fact]
         public void WinRateAndArmyNeededFollowTheirExamples()
         {
-            var session = new global::Game.Session.Session();
+            var session = new Game.Session.Session();
 
             Assert.Equal(40f, session.CalculateWinRate(30, 70, 10), 3);
             Assert.Equal(66.667f, session.CalculateArmyNeeded(100, 10), 3);
